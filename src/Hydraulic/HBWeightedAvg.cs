@@ -1,0 +1,59 @@
+using System;
+using System.Linq;
+using CalcLibrary;
+
+namespace CalcLibrary.Hydraulic
+{
+    /// <summary>
+    /// HB Weighted average class
+    /// </summary>
+    public class HBWeightedAvg : HershelBulkley
+    {
+
+        /// <summary>
+        /// Фабричный метод возвращающий оценочные параметры для расчетов по методу HB с использованием метода взвешенных средних
+        /// </summary>
+        public override object GetRHFactors(IRPMData aFannData)
+        {
+
+            var rRate = GetShearRate();
+            var stearStress = GetShearStress(aFannData);
+            RPMData.Ln(rRate);
+            RPMData newReading = new RPMData();
+            var res = new HershelBulkley.Factors();
+            var error = double.MaxValue;
+            var readings = RPMData.ToArray(GetShearRate());
+            for (int c = 0; c < 6; c++)
+                readings[c] = Math.Log(readings[c]);
+            for (double arFact = 0; arFact < 100; arFact += 0.01)
+            {
+                var aStress = RPMData.ToArray(GetShearStress(aFannData));
+                for (int c = 0; c < 6; c++) aStress[c] -= arFact;
+                var An = new double[6]; for (int c = 0; c < 6; c++) An[c] = readings[c] * aStress[c];
+                var Bn = new double[6]; for (int c = 0; c < 6; c++) Bn[c] = aStress[c] * Math.Log(aStress[c]);
+                var Cn = new double[6]; for (int c = 0; c < 6; c++) Cn[c] = Bn[c] * readings[c];
+                var Dn = new double[6]; for (int c = 0; c < 6; c++) Dn[c] = readings[c] * An[c];
+                var lnK = (An.Sum() * Bn.Sum() - aStress.Sum() * Cn.Sum()) / (An.Sum() * An.Sum() - aStress.Sum() * Dn.Sum());
+                var n = (Bn.Sum() - lnK * An.Sum()) / aStress.Sum();
+                CalcRheology(new HershelBulkley.Factors() { t0 = arFact, n = lnK, lnk = n }, newReading, null);
+                var sn = RPMData.GetSquareError(aFannData, newReading);
+                if (!(sn < error))
+                    break;
+                res.lnk = n;
+                res.n = lnK;
+                res.t0 = arFact;
+                error = sn;
+            }
+            if (res.lnk == 0 && res.n == 0 && res.t0 == 0)
+                throw new HydraulicMethodException(CalcLibrary.Properties.Resources.ImpossibleToCalculateCoefficientsNKTau0);
+            return res;
+        }
+        /// <summary>
+        /// Human readable name of hydraulic method
+        /// </summary>
+        public override string Name
+        {
+            get { return "Hershel Bulkley (weighted avg.)"; }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace CalcLibrary.WellSurvey
+{
+    public interface ISurvey
+    {
+        double Depth { get; }
+        double Angle { get; set; }
+        double Azimuth { get; set; }
+    }
+}
