@@ -1,4 +1,5 @@
 using System;
+using CalcLibrary.HCTS;
 
 namespace CalcLibrary
 {

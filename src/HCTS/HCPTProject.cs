@@ -303,6 +303,16 @@ namespace CalcLibrary.HCTS
       set { FFluidDensity = value; }
     }
 
+    public double MudDensity
+    {
+      get { return Converter.Density.ppg_to_kgm3(FluidDensity); }
+    }
+
+    public double GetValue(string aCode)
+    {
+      return 0;
+    }
+
     private double FPlasticViscosity;
 
     public double Viscosity

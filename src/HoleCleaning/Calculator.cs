@@ -1,5 +1,5 @@
 using System;
-using CalcLibrary.Converter;
+using static CalcLibrary.Converter;
 using CalcLibrary.Hydraulic;
 using CalcLibrary.HoleCleaning;
 using CalcLibrary;

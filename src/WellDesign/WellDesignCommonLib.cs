@@ -1,4 +1,5 @@
 using CalcLibrary.Properties;
+using LocalizationExt;
 
 namespace CalcLibrary.WellDesign
 {

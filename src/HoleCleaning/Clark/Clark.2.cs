@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using CalcLibrary.Descriptor;
 using CalcLibrary;
 using CalcLibrary.Hydraulic;
 

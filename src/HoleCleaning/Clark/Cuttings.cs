@@ -1,4 +1,4 @@
-using CalcLibrary.Converter;
+using static CalcLibrary.Converter;
 
 namespace CalcLibrary.HoleCleaning.Clark
 {
