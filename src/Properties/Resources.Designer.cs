@@ -429,7 +429,7 @@ namespace CalcLibrary.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {1} must be greater than {2}.
+        ///   Looks up a localized string similar to {0} must be greater than {1}.
         /// </summary>
         public static string ValueGreaterThan_F2 {
             get {
