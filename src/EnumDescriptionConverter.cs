@@ -13,6 +13,7 @@ namespace CalcLibrary
         { }
         public EnumDescriptionConverter(Type aEnum)
         {
+            _enum = aEnum;
             names = GetNames(aEnum);
         }
         public string[] Names 

@@ -16,6 +16,8 @@ namespace CalcLibrary.Tests
             EnumDescriptionConverter converter = new EnumDescriptionConverter(typeof(WCDetailType));
             Assert.Equal("Stack of B.O.P", converter.ToDescription(WCDetailType.BOPStack));
             Assert.Null(converter.ToDescription((object)"not a value"));
+            Assert.Equal(WCDetailType.Riser, converter.FromDescription("Riser"));
+            Assert.Equal("Riser", EnumDescriptionConverter.GetName(WCDetailType.Riser));
         }
     }
 }
