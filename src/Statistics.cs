@@ -33,7 +33,7 @@ namespace CalcLibrary
         public static double GetIntermediate<T>(IList<T> aList, Func<T, double> aArgument, Func<T, double> aValue, double aSoughtFor)
         {
             double val = aList.LastOrDefault() != null ? aValue(aList.LastOrDefault()) : 0;
-            for (int i = 1; i < aList.Count - 1; i++)
+            for (int i = 1; i < aList.Count; i++)
             {
                 if (aArgument(aList[i]) >= aSoughtFor)
                 {
