@@ -149,7 +149,6 @@ namespace CalcLibrary.WellSurvey
                 if (aDistance < currStat.Depth - aTop)
                 {
                     q = (aDistance - (firstDepth - aTop)) / (currStat.Depth - firstDepth);
-                    v = new Tuple<double, double>(v.Item1 * q, v.Item2 * q);
                 }
                 sx += v.Item1 * q;
                 sy += v.Item2 * q;
@@ -160,7 +159,6 @@ namespace CalcLibrary.WellSurvey
                 {
                     v = HorizontalDisplacement(aDistance - (firstDepth - aTop), currStat.Angle,
                             currStat.Azimuth, currStat.Angle, currStat.Azimuth);
-                    q = (aDistance - (firstDepth - aTop)) / aDistance;
                     sx += v.Item1 * q;
                     sy += v.Item2 * q;
                 }
