@@ -84,7 +84,7 @@ namespace CalcLibrary.HCTS
             }
             set
             {
-                if (FDepth < 0)
+                if (value < 0)
                     throw new Exception("Depth Value Should Be More Than 0!");
                 foreach (HoleSection lHoleSection in Owner)
                     if (!object.ReferenceEquals(lHoleSection, this) && lHoleSection.Depth == value)

@@ -24,5 +24,17 @@ namespace CalcLibrary.Tests
             Assert.InRange(section.CuttConcentration, 0.001, 100);
             Assert.True(section.CCI > 0);
         }
+
+        [Fact]
+        public void SectionDepthMustBePositiveAndUnique()
+        {
+            HCPTProject project = new HCPTProject();
+            HoleSection section = new HoleSection(project.Sections);
+            project.Sections.Add(section);
+            Assert.Equal("Depth Value Should Be More Than 0!", Assert.Throws<Exception>(() => section.Depth = -1).Message);
+            HoleSection other = new HoleSection(project.Sections) { Depth = 100 };
+            project.Sections.Add(other);
+            Assert.Equal("Section With Depth 100 Already Exists!", Assert.Throws<Exception>(() => section.Depth = 100).Message);
+        }
     }
 }
