@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using CalcLibrary.HCTS;
 using Xunit;
 
@@ -9,6 +10,26 @@ namespace CalcLibrary.Tests
         private static MudData Mud()
         {
             return new MudData() { MudDensity = 1200, R600 = 60, R300 = 40, R200 = 32, R100 = 22, R6 = 8, R3 = 6 };
+        }
+
+        private class Interval : ISection
+        {
+            public Interval(double aAngle, double aLength)
+            {
+                Angle = aAngle;
+                Length = aLength;
+            }
+            public double OD { get { return 216; } }
+            public double ID { get { return 127; } }
+            public double Angle { get; private set; }
+            public double Eccentricity { get { return 40; } }
+            public double StaticBH { get; set; }
+            public double MovingBH { get; set; }
+            public double CuttConcentration { get; set; }
+            public double AnnularVelocity { get; set; }
+            public double SlipVelocity { get; set; }
+            public double CCI { get; set; }
+            public double Length { get; private set; }
         }
 
         [Fact]
@@ -23,6 +44,102 @@ namespace CalcLibrary.Tests
             Assert.InRange(section.SlipVelocity, 0.001, section.AnnularVelocity);
             Assert.InRange(section.CuttConcentration, 0.001, 100);
             Assert.True(section.CCI > 0);
+        }
+
+        [Fact]
+        public void SectionsAlongTheWellGetBedsWhereInclined()
+        {
+            List<Interval> sections = new List<Interval>() { new Interval(0, 1000), new Interval(60, 500), new Interval(88, 500) };
+            Calculator.Execute(Mud(), sections, 10, 60, 1, 2500, 5);
+            Assert.Equal(1 / 0.02397, sections[0].AnnularVelocity, 0.5);
+            Assert.Equal(0, sections[0].StaticBH + sections[0].MovingBH);
+            foreach (Interval section in sections)
+            {
+                Assert.InRange(section.SlipVelocity, 0.001, section.AnnularVelocity);
+                Assert.InRange(section.CuttConcentration, 0.001, 100);
+            }
+            Assert.True(sections[1].StaticBH > 0 && sections[1].MovingBH > 0);
+            Assert.True(sections[2].StaticBH > 0 && sections[2].MovingBH > 0);
+            // more flow leaves a lower bed in the inclined section
+            double slowBed = sections[1].StaticBH;
+            Calculator.Execute(Mud(), sections, 10, 60, 3, 2500, 5);
+            Assert.True(slowBed > sections[1].StaticBH);
+        }
+
+        [Fact]
+        public void CuttingsConcentrationAlongTheSections()
+        {
+            List<Interval> sections = new List<Interval>() { new Interval(0, 100), new Interval(0, 200) };
+            sections[0].CuttConcentration = 1;
+            sections[1].CuttConcentration = 4;
+            // same annulus, so the average weighs by length
+            Assert.Equal(3, Section.GetAvgCuttingsConcentration(sections, 0, 300), 12);
+            Assert.Equal(2, Section.GetAvgCuttingsConcentration(sections, 0, 150), 12);
+            foreach (Interval section in sections)
+            {
+                section.AnnularVelocity = 60;
+                section.SlipVelocity = 6;
+            }
+            // clean mud washes the cuttings out
+            Calculator.RefreshCuttingsConcentration(sections, 100, 0);
+            Assert.InRange(sections[0].CuttConcentration, 0, 0.001);
+            Assert.InRange(sections[1].CuttConcentration, 0, 0.001);
+            // a steady feed of 2 % settles at 2 % over the 90 % transport efficiency
+            Calculator.RefreshCuttingsConcentration(sections, 100, 2);
+            Assert.Equal(2 / 0.9, sections[0].CuttConcentration, 6);
+            Assert.Equal(2 / 0.9, sections[1].CuttConcentration, 6);
+        }
+
+        private static HCPTProject Project()
+        {
+            HCPTProject project = new HCPTProject() { UnitSystem = UnitSystem.Metric, FluidDensity = 10, FlowRate = 500, ROPInMU = 10, PipeRotation = 60,
+                R600 = 60, R300 = 40, R200 = 32, R100 = 22, R6 = 8, R3 = 6, CuttingDensity = 2500, CuttingSize = 5 };
+            project.Sections.Add(new HoleSection(project.Sections) { Depth = 100, Angle = 10, HoleSize = 0.216, PipeSize = 0.127 });
+            project.Sections.Add(new HoleSection(project.Sections));
+            project.Sections.Add(new HoleSection(project.Sections) { Angle = 70 });
+            return project;
+        }
+
+        [Fact]
+        public void ProjectReportsProgressAndCanBeCancelled()
+        {
+            HCPTProject project = Project();
+            // a new section continues from the one above it
+            Assert.Equal(15, project.Sections[1].Angle);
+            Assert.Equal(0.216, project.Sections[1].HoleSize);
+            Assert.True(project.Sections[1].Depth > project.Sections[0].Depth);
+            List<int> progress = new List<int>();
+            Assert.True(project.Calculate((int aProgress, ref bool aContinue) => progress.Add(aProgress)));
+            Assert.Equal(new[] { 33, 66, 100 }, progress);
+            Assert.Equal("No cuttings beds", project.Sections[0].SummaryText);
+            Assert.True(project.Sections[2].TotalBedHeight > 0);
+            Assert.True(project.Sections[0].ReturnVelocity > 0);
+
+            Result result = new Result();
+            result.CopyData(project);
+            Assert.Equal(500, result.FlowRate);
+            Assert.Equal(project.Sections[2].TotalBedHeight, result.Sections[2].TotalBedHeight);
+            Assert.NotSame(project.Sections[2], result.Sections[2]);
+
+            Assert.False(project.Calculate((int aProgress, ref bool aContinue) => aContinue = aProgress < 50));
+            foreach (HoleSection section in project.Sections)
+                Assert.Equal(0, section.ReturnVelocity + section.TotalBedHeight);
+        }
+
+        [Fact]
+        public void CheckDataListsWhatIsMissing()
+        {
+            HCPTProject project = new HCPTProject();
+            project.Sections.Add(new HoleSection(project.Sections) { HoleSize = 0.1, PipeSize = 0.2 });
+            project.Sections.Add(new HoleSection(project.Sections) { HoleSize = 0, PipeSize = 0 });
+            List<string> errors = new List<string>();
+            project.CheckData(errors);
+            Assert.Equal(new[] { "Flow Rate Value Should Be More Than 0", "Fluid Density Value Should Be More Than 0", "ROP Value Should Be More Than 0",
+                "Section 1: Hole Size Should More Than Pipe Size", "Section 2: Hole Size Should More Than 0" }, errors);
+            errors.Clear();
+            Project().CheckData(errors);
+            Assert.Empty(errors);
+            Assert.Equal("Cutting Size Value Should Be More Than 0!", Assert.Throws<Exception>(() => project.CuttingSize = 0).Message);
         }
 
         [Fact]
