@@ -1,0 +1,100 @@
+using System.Collections.Generic;
+using CalcLibrary.HeatTransfere;
+using IRPMData = CalcLibrary.Hydraulic.IRPMData;
+using RPMData = CalcLibrary.Hydraulic.RPMData;
+using Xunit;
+
+namespace CalcLibrary.Tests
+{
+    public class TemperatureTests
+    {
+        // 10000 ft well with a 5 in drill pipe in an 8.5 in hole, 80 °F at surface and 1.5 °F per 100 ft
+        private class Well : IDataSource
+        {
+            public double FlowRate = 3208;
+            public List<double> GetRadiuses() { return new List<double>() { 0.208, 0.178, 0.354 }; }
+            public double GetMaxDepth() { return 10000; }
+            public double GetDepth() { return 10000; }
+            public double GetFlowRate() { return FlowRate; }
+            public void FillInitialData(double aDepth, double aDistance, ref InitialData aInitialData)
+            {
+                if (aDistance < 0.178)
+                    aInitialData = new InitialData() { Type = eCellType.InsidePipe, Density = 74.8, ThermConduc = 1, HeatCapacity = 0.4 };
+                else if (aDistance < 0.208)
+                    aInitialData = new InitialData() { Type = eCellType.PipeWall, Density = 490, ThermConduc = 26, HeatCapacity = 0.12 };
+                else if (aDistance < 0.354)
+                    aInitialData = new InitialData() { Type = eCellType.AnnularSection, Density = 74.8, ThermConduc = 1, HeatCapacity = 0.4 };
+                else
+                    aInitialData = new InitialData() { Type = eCellType.Formation, Density = 165, ThermConduc = 1.3, HeatCapacity = 0.2 };
+            }
+            public double GetTemperature(double aDepth, double aDistance) { return 80 + 0.015 * aDepth; }
+            public double GetAnnularPressureLoss(double aTop, double aBottom) { return 0; }
+            public double GetDrillStringPressureLoss(double aTop, double aBottom) { return 0; }
+            public IRPMData GetAnnularMudData(double aDepth) { return new RPMData() { R600 = 60, R300 = 40, R200 = 32, R100 = 22, R6 = 8, R3 = 6 }; }
+            public IRPMData GetInsidePipeMudData(double aDepth) { return GetAnnularMudData(aDepth); }
+            public double GetRPM() { return 0; }
+            public double GetMotorRPM() { return 0; }
+            public double GetROP() { return 0; }
+            public double GetTorque() { return 0; }
+            public double GetTorqueOnBit() { return 0; }
+        }
+
+        [Fact]
+        public void CirculationCoolsTheBottomAndWarmsTheReturns()
+        {
+            Well well = new Well();
+            Calculator calculator = new Calculator() { DataSource = well };
+            // 50 ft rows; the row around 2500 ft is centred at 2475 ft
+            Assert.Equal(80 + 0.015 * 2475, calculator.GetTempInsidePipe(2500), 9);
+            Assert.Equal(80 + 0.015 * 2475, calculator.GetTempAnnularSection(2500), 9);
+            Assert.Equal(80 + 0.015 * 2475, calculator.GetTemp(2500, eCellType.Formation), 9);
+            TemperatureProfile start = calculator.GetCurrentTemperatureProfile();
+
+            for (int i = 0; i < 12; i++)
+                calculator.Execute(300);
+            double bottom = 80 + 0.015 * 9975;
+            Assert.InRange(calculator.GetTempInsidePipe(9975), bottom - 20, bottom - 0.5);
+            Assert.InRange(calculator.GetTempAnnularSection(25), calculator.GetTempInsidePipe(25) + 0.5, bottom);
+            Assert.True(calculator.GetTempAnnularSection(5000) > calculator.GetTempInsidePipe(5000));
+            Assert.Equal(80 + 0.015 * 4975, calculator.GetTemp(5000, eCellType.Formation), 0);
+
+            calculator.SetTempProfile(start);
+            Assert.Equal(bottom, calculator.GetTempInsidePipe(9975), 9);
+            // without flow the well stays at the geothermal temperature
+            well.FlowRate = 0;
+            for (int i = 0; i < 12; i++)
+                calculator.Execute(300);
+            Assert.Equal(80 + 0.015 * 4975, calculator.GetTempInsidePipe(5000), 1);
+            Assert.Equal(80 + 0.015 * 4975, calculator.GetTempAnnularSection(5000), 1);
+            calculator.CurrTemp[99, calculator.ColCount - 1] = 0;
+            calculator.ResetLastColumnTemp();
+            Assert.Equal(80 + 0.015 * 4975, calculator.CurrTemp[99, calculator.ColCount - 1], 9);
+        }
+
+        private class Gradient : TemperatureGradient.IDataSource
+        {
+            private class Point : TemperatureGradient.IDataPoint
+            {
+                public double Depth { get; set; }
+                public double Gradient { get; set; }
+            }
+            private Point[] points = new Point[] { new Point() { Depth = 1000, Gradient = 0.03 }, new Point() { Depth = 2000, Gradient = 0.02 } };
+            public int Count { get { return points.Length; } }
+            public TemperatureGradient.IDataPoint this[int Index] { get { return points[Index]; } }
+            public double InitialTemperature { get { return 20; } }
+            public double InitialDepth { get { return 100; } }
+        }
+
+        [Fact]
+        public void GeothermalTemperatureFollowsTheGradients()
+        {
+            Gradient gradient = new Gradient();
+            Assert.Equal(20, TemperatureGradient.Calculator.GetTemperatureAtDepth(gradient, 50, null));
+            Assert.Equal(20 + 900 * 0.03, TemperatureGradient.Calculator.GetTemperatureAtDepth(gradient, 1000, null), 9);
+            Assert.Equal(20 + 900 * 0.03 + 500 * 0.02, TemperatureGradient.Calculator.GetTemperatureAtDepth(gradient, 1500, null), 9);
+            // below the last point its gradient goes on
+            Assert.Equal(20 + 900 * 0.03 + 2000 * 0.02, TemperatureGradient.Calculator.GetTemperatureAtDepth(gradient, 3000, null), 9);
+            Assert.Equal(30 + 400 * 0.03, TemperatureGradient.Calculator.GetTemperatureAtDepth(gradient, 500, 30), 9);
+        }
+    }
+}
