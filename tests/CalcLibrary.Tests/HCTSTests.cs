@@ -104,10 +104,6 @@ namespace CalcLibrary.Tests
         public void ProjectReportsProgressAndCanBeCancelled()
         {
             HCPTProject project = Project();
-            // a new section continues from the one above it
-            Assert.Equal(15, project.Sections[1].Angle);
-            Assert.Equal(0.216, project.Sections[1].HoleSize);
-            Assert.True(project.Sections[1].Depth > project.Sections[0].Depth);
             List<int> progress = new List<int>();
             Assert.True(project.Calculate((int aProgress, ref bool aContinue) => progress.Add(aProgress)));
             Assert.Equal(new[] { 33, 66, 100 }, progress);

@@ -242,11 +242,6 @@ namespace CalcLibrary.Tests
             Assert.Equal("TFA must be greater than zero", Assert.Throws<ArgumentException>(() => Calculator.Bit.PressureLoss(0, 1, 1200)).Message);
             Assert.Equal("TFA must be greater than zero", Assert.Throws<ArgumentException>(() => Calculator.Bit.JetImpactForce(0, 1, 1200)).Message);
             Assert.Equal("Mud weight must be greater than zero", Assert.Throws<ArgumentException>(() => Calculator.Bit.FlowRate(1, bit, tfa, 0)).Message);
-        }
-
-        [Fact]
-        public void OptimalTFAErrorsAreFormatted()
-        {
             Assert.Equal("Mud weight must be greater than 0",
                 Assert.Throws<ArgumentException>(() => Calculator.Bit.GetOptimalTFA(2, 0, 2000)).Message);
             Assert.Equal("Pressure loss on bit must be greater than 0",
