@@ -1,18 +1,12 @@
 using System;
 using CalcLibrary.HoleCleaning;
 using CalcLibrary.HoleCleaning.Clark;
-using CalcLibrary.Hydraulic;
 using Xunit;
 
 namespace CalcLibrary.Tests
 {
     public class HoleCleaningTests
     {
-        private static RPMData Readings()
-        {
-            return new RPMData() { R600 = 60, R300 = 40, R200 = 32, R100 = 22, R6 = 8, R3 = 6 };
-        }
-
         [Fact]
         public void TransportAndConcentration()
         {
@@ -34,9 +28,9 @@ namespace CalcLibrary.Tests
         public void SettlingVelocityModels()
         {
             // 5 mm cuttings in 1200 kg/m3 mud settle at about 1.2 m/min by both Chien and the iterations
-            double chien = HoleCleaning.Calculator.SettlingVelocity.Chien(1200, Readings(), 2.5, 5, 0.8);
+            double chien = HoleCleaning.Calculator.SettlingVelocity.Chien(1200, HydraulicTests.Mud(), 2.5, 5, 0.8);
             Assert.InRange(chien, 1.1, 1.4);
-            Assert.True(HoleCleaning.Calculator.SettlingVelocity.Chien(1200, Readings(), 2.7, 5, 0.8) > chien);
+            Assert.True(HoleCleaning.Calculator.SettlingVelocity.Chien(1200, HydraulicTests.Mud(), 2.7, 5, 0.8) > chien);
             Assert.InRange(HoleCleaning.Calculator.SettlingVelocity.ItterationsMethod(1200, 22, 6, 5, 2500), 1.1, 1.4);
             // n = 3.23·log(1.5), K = 40/511ⁿ, annular 83.4 m/min = 273.7 ft/min over a 3.504 in gap:
             // (2.4·273.7/3.504·(2n + 1)/(3n))ⁿ·200·K·3.504/273.7 = 65.8, then
@@ -53,7 +47,7 @@ namespace CalcLibrary.Tests
         {
             return HoleCleaning.Calculator.ThreeSegments.Execute(new HoleCleaning.Calculator.ThreeSegments.Input()
             {
-                MudWeight = 1200, FannReadings = Readings(), CuttingsSpGr = 2.5, CuttingsSize = 5, CuttingsSphericity = 0.8,
+                MudWeight = 1200, FannReadings = HydraulicTests.Mud(), CuttingsSpGr = 2.5, CuttingsSize = 5, CuttingsSphericity = 0.8,
                 FlowRate = 2, BitSize = 216, HoleDiameter = 216, PipeOD = 127, Eccentricity = 0.5, HoleAngle = aAngle, ROP = 10
             });
         }
@@ -63,7 +57,7 @@ namespace CalcLibrary.Tests
         {
             double annulus = Math.PI / 4 * (0.216 * 0.216 - 0.127 * 0.127);
             var low = ThreeSegments(29.9);
-            double settling = HoleCleaning.Calculator.SettlingVelocity.Chien(1200, Readings(), 2.5, 5, 0.8);
+            double settling = HoleCleaning.Calculator.SettlingVelocity.Chien(1200, HydraulicTests.Mud(), 2.5, 5, 0.8);
             Assert.Equal(settling, low.SettlingVelocity, 12);
             Assert.Equal(2 / annulus, low.AnnulusVelocity, 9);
             Assert.Equal(Math.Round((low.AnnulusVelocity * Math.Cos(29.9 * Math.PI / 180) - settling) / low.AnnulusVelocity, 2), low.TransportRatio);

@@ -6,7 +6,7 @@ namespace CalcLibrary.Tests
 {
     public class HydraulicTests
     {
-        private static RPMData Mud()
+        internal static RPMData Mud()
         {
             return new RPMData() { R600 = 60, R300 = 40, R200 = 32, R100 = 22, R6 = 8, R3 = 6 };
         }

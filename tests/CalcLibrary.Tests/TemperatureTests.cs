@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using CalcLibrary.HeatTransfere;
 using IRPMData = CalcLibrary.Hydraulic.IRPMData;
-using RPMData = CalcLibrary.Hydraulic.RPMData;
 using Xunit;
 
 namespace CalcLibrary.Tests
@@ -30,7 +29,7 @@ namespace CalcLibrary.Tests
             public double GetTemperature(double aDepth, double aDistance) { return 80 + 0.015 * aDepth; }
             public double GetAnnularPressureLoss(double aTop, double aBottom) { return 0; }
             public double GetDrillStringPressureLoss(double aTop, double aBottom) { return 0; }
-            public IRPMData GetAnnularMudData(double aDepth) { return new RPMData() { R600 = 60, R300 = 40, R200 = 32, R100 = 22, R6 = 8, R3 = 6 }; }
+            public IRPMData GetAnnularMudData(double aDepth) { return HydraulicTests.Mud(); }
             public IRPMData GetInsidePipeMudData(double aDepth) { return GetAnnularMudData(aDepth); }
             public double GetRPM() { return 0; }
             public double GetMotorRPM() { return 0; }
