@@ -36,10 +36,10 @@ namespace CalcLibrary.HCTS
             for (int lIndex = 0; lIndex < lChSections.Count; lIndex++)
             {
                 (aSections[lIndex] as ISection).CuttConcentration = lChSections[lIndex].AC;
-                (aSections[lIndex] as ISection).StaticBH = lChSections[lIndex].MotionlessBedHeight * 1000 / 4;
+                (aSections[lIndex] as ISection).StaticBH = lChSections[lIndex].MotionlessBedHeight * 1000;
+                (aSections[lIndex] as ISection).MovingBH = lChSections[lIndex].MovingBedHeight * 1000;
                 lChSections[lIndex].ReturnVelocity = aFlowRate / (Square(aSections[lIndex] as ISection) / 1000000) / 60;
                 (aSections[lIndex] as ISection).AnnularVelocity = Converter.Speed.mps_to_mpm(lChSections[lIndex].ReturnVelocity);
-                (aSections[lIndex] as ISection).MovingBH = lChSections[lIndex].MovingBedHeight * 1000;
                 (aSections[lIndex] as ISection).SlipVelocity = Converter.Speed.mps_to_mpm(lChSections[lIndex].SettlingVelocity);
                 (aSections[lIndex] as ISection).CCI = lChSections[lIndex].CCI;
             }
@@ -90,7 +90,7 @@ namespace CalcLibrary.HCTS
             lBedHeight = lBedHeight - (aSection.OD - aSection.ID) / 2 - aSection.Eccentricity;
             lBedHeight = Math.Min(Math.Max(0, lBedHeight), aSection.ID);
             lFi = Math.Acos((2 * lBedHeight - aSection.ID) / aSection.ID);
-            double lP2 = aSection.ID * lFi - (aSection.OD * Math.Sin(lFi));
+            double lP2 = aSection.ID * lFi - (aSection.ID * Math.Sin(lFi));
 
             return lP1 + lP2;
         }        

@@ -64,6 +64,18 @@ namespace CalcLibrary.Tests
             double slowBed = sections[1].StaticBH;
             Calculator.Execute(Mud(), sections, 10, 60, 3, 2500, 5);
             Assert.True(slowBed > sections[1].StaticBH);
+
+            // a list of one section gives the beds of that section alone, and the velocity over them
+            List<Interval> one = new List<Interval>() { new Interval(60, 500) };
+            Calculator.Execute(Mud(), one, 10, 60, 1, 2500, 5);
+            Section alone = new Section() { OD = 216, ID = 127, Angle = 60, Eccentricity = 40 };
+            Calculator.Execute(Mud(), alone, 10, 60, 1, 2500, 5);
+            Assert.Equal(alone.StaticBH, one[0].StaticBH, 9);
+            Assert.Equal(alone.MovingBH, one[0].MovingBH, 9);
+            Assert.Equal(1 / (Calculator.Square(one[0]) / 1000000), one[0].AnnularVelocity, 9);
+            // a bed up to the centre of hole and pipe: half of each circle, and the bed between them
+            Section half = new Section() { OD = 216, ID = 127, StaticBH = 108 };
+            Assert.Equal((216 + 127) * Math.PI / 2 + 216 - 127, Calculator.Perimeter(half), 9);
         }
 
         [Fact]
