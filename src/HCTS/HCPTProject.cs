@@ -300,7 +300,7 @@ namespace CalcLibrary.HCTS
     public double FluidDensity
     {
       get { return FFluidDensity; }
-      set { FFluidDensity = value; }
+      set { FFluidDensity = value; FModified = true; }
     }
 
     public double MudDensity
@@ -368,7 +368,7 @@ namespace CalcLibrary.HCTS
 
     public double RotationRadPerSec
     {
-      get { return FPipeRotation * 2 * lPI / 60; }
+      get { return PipeRotation * 2 * lPI / 60; }
     }
 
     public void CheckData(List<string> aErrorList)
@@ -662,7 +662,7 @@ namespace CalcLibrary.HCTS
               if (Sections[j].Q != 0)
                 break;
             }
-            if (j == 1)
+            if (j < l)
             {
               Sections[l].AC = Sections[j].Q / vd1;
             }
@@ -675,7 +675,7 @@ namespace CalcLibrary.HCTS
           }
           else
           {
-            Sections[l].Q = 0.46 * vpe / susp;
+            Sections[l].Q = 0.46 * vpe;
             Sections[l].AC = (Sections[l].Q + 0.53 * vv) / vd1;
             ah = Sections[l].Q / (vd1 - vv);
           }
@@ -825,9 +825,9 @@ namespace CalcLibrary.HCTS
           }
         }
       }
-      catch
+      catch (Exception e)
       {
-        throw new System.Exception("Calculations is faild. Programm can't calculate this set of input data!");
+        throw new System.Exception("Calculations is faild. Programm can't calculate this set of input data!", e);
       }
       return true;
     }
@@ -910,7 +910,7 @@ namespace CalcLibrary.HCTS
         V *= Math.Pow(R, 4);
         VAS = VAS + 4 * V;
         D = D + A;
-        R = absEccentricity * Math.Cos(D) + Math.Sqrt(Math.Pow(R, 2) - Math.Pow(absEccentricity * Math.Sin(D), 2));
+        R = absEccentricity * Math.Cos(D) + Math.Sqrt(Math.Pow(r2, 2) - Math.Pow(absEccentricity * Math.Sin(D), 2));
         KE = r1 / R;
         LUMBAI(YieldPoint, viscosity, W, p, R, KE, ref ALM, ref BAI);
         VAZ = VAZ + 2 * FAA(R, KE);
@@ -920,7 +920,7 @@ namespace CalcLibrary.HCTS
       }
 
       D = lPI;
-      R = absEccentricity * Math.Cos(D) + Math.Sqrt(Math.Pow(R, 2) - Math.Pow(absEccentricity * Math.Sin(D), 2));
+      R = absEccentricity * Math.Cos(D) + Math.Sqrt(Math.Pow(r2, 2) - Math.Pow(absEccentricity * Math.Sin(D), 2));
       KE = r1 / R;
       LUMBAI(YieldPoint, viscosity, W, p, R, KE, ref ALM, ref BAI);
       VAZ = VAZ - FAA(R, KE);
@@ -1198,9 +1198,9 @@ namespace CalcLibrary.HCTS
 
     private void RecalcFluidParams()
     {
+      fTau0 = Get_t0();
       fN = Getn();
       fK = Getk();
-      fTau0 = Get_t0();
     }
 
     public double n

@@ -44,6 +44,8 @@ namespace CalcLibrary.HCTS
             ReturnVelocity = aSource.ReturnVelocity;
             UnitSystem = aSource.UnitSystem;
             SettlingVelocity = aSource.SettlingVelocity;
+            fEccentricity = aSource.fEccentricity;
+            fPipeEccentricity = aSource.fPipeEccentricity;
         }
 
         public HoleSection(HoleSections aOwner)
@@ -54,7 +56,7 @@ namespace CalcLibrary.HCTS
                 try
                 {
                     ftDepth = aOwner[aOwner.Count - 1].ftDepth + 100;
-                    Angle = aOwner[aOwner.Count - 1].Angle + 5;
+                    Angle = Math.Min(aOwner[aOwner.Count - 1].Angle + 5, 90);
                     FHoleSize = aOwner[aOwner.Count - 1].HoleSize;
                     FPipeSize = aOwner[aOwner.Count - 1].PipeSize;
                     UnitSystem = aOwner.UnitSystem;

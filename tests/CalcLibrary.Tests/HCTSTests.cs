@@ -132,6 +132,39 @@ namespace CalcLibrary.Tests
             Assert.False(project.Calculate((int aProgress, ref bool aContinue) => aContinue = aProgress < 50));
             foreach (HoleSection section in project.Sections)
                 Assert.Equal(0, section.ReturnVelocity + section.TotalBedHeight);
+
+            // the default 2 mm cuttings stay out of suspension, and their concentration is still a number
+            project.CuttingSize = 2;
+            Assert.True(project.Calculate(null));
+            Assert.All(project.Sections, aSection => Assert.True(double.IsFinite(aSection.AC)));
+        }
+
+        [Fact]
+        public void ProjectFluidAndRotation()
+        {
+            HCPTProject project = Project();
+            // n and K follow the yield stress of the readings as they are now
+            double n = project.n, K = project.K;
+            project.RecalcValues();
+            Assert.Equal(n, project.n, 12);
+            Assert.Equal(K, project.K, 12);
+            Assert.Equal(2 * HCPTProject.lPI, project.RotationRadPerSec, 9);
+            project.PipeRotation = 0;
+            Assert.Equal(0, project.RotationRadPerSec);
+
+            // the moment integrates the laminar volume over the eccentric annulus, radius by radius
+            double r1 = 0.0635, r2 = 0.108, e = 0.02, step = 0.078539815;
+            Func<double, double> faa = aAngle =>
+            {
+                double r = e * Math.Cos(aAngle) + Math.Sqrt(r2 * r2 - Math.Pow(e * Math.Sin(aAngle), 2));
+                return HCPTProject.FAA(r, r1 / r);
+            };
+            double vaz = faa(0) - faa(HCPTProject.lPI);
+            for (int k = 1; k <= 40; k++)
+                vaz += (k % 2 == 1 ? 4 : 2) * faa(k * step);
+            double p = -100, alm = 1, bai = 1;
+            double ratio = project.MUA(5, 0.02, r1, r2, e, ref p, 0, 0.01, ref alm, ref bai);
+            Assert.Equal(vaz * step / 3, -2 * 0.01 * ratio / p, 12);
         }
 
         [Fact]
