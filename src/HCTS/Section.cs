@@ -182,18 +182,19 @@ namespace CalcLibrary.HCTS
 			foreach (ISection item in aList)
 			{
 				if (t >= aBottom) break;
-				if (t >= aTop)
+				if (t + item.Length > aTop)
 				{
-					var = Volume.Cilinder(item.OD / 1000.0, item.ID / 1000.0, Math.Min(aBottom - t, item.Length));
+					var = Volume.Cilinder(item.OD / 1000.0, item.ID / 1000.0, Math.Min(aBottom, t + item.Length) - Math.Max(aTop, t));
 					cValue = item.CuttConcentration * var;
 					vSum = vSum + var;
 					cSum = cSum + cValue;
 				}
 				t = t + item.Length;
 			}
-			if (t <= aBottom)
+			if (t <= aBottom && aList.Count > 0)
 			{
-				var = aBottom - t;
+				ISection last = aList[aList.Count - 1] as ISection;
+				var = Volume.Cilinder(last.OD / 1000.0, last.ID / 1000.0, aBottom - t);
 				vSum = vSum + var;
 			}
 			if (vSum != 0)

@@ -87,6 +87,9 @@ namespace CalcLibrary.Tests
             // same annulus, so the average weighs by length
             Assert.Equal(3, Section.GetAvgCuttingsConcentration(sections, 0, 300), 12);
             Assert.Equal(2, Section.GetAvgCuttingsConcentration(sections, 0, 150), 12);
+            Assert.Equal((1 * 50 + 4 * 200) / 250.0, Section.GetAvgCuttingsConcentration(sections, 50, 300), 12);
+            // below the last section the annulus goes on with no cuttings
+            Assert.Equal((1 * 100 + 4 * 200) / 400.0, Section.GetAvgCuttingsConcentration(sections, 0, 400), 12);
             foreach (Interval section in sections)
             {
                 section.AnnularVelocity = 60;
