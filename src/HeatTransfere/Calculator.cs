@@ -158,6 +158,7 @@ namespace CalcLibrary.HeatTransfere
                 case eCellType.InsidePipe: 
                     MudData = dataSource.GetInsidePipeMudData(GetDepthRowCenter(aRow));
                     break;
+                case eCellType.PipeWall:
                 case eCellType.AnnularSection: 
                     MudData = dataSource.GetAnnularMudData(GetDepthRowCenter(aRow));
                     break;
@@ -278,7 +279,7 @@ namespace CalcLibrary.HeatTransfere
             }
             
                     
-            QL = QL * 4.626; //hp to BTU/hr
+            QL = QL * 2544.43; //hp to BTU/hr
             QL *= timeStep;
             return QL;
         }
@@ -606,7 +607,7 @@ namespace CalcLibrary.HeatTransfere
             double HeatRes1 = 2 * Math.PI / ((Math.Log(radiuses[Col - 1] / ColCenter(Col - 1)) / dTable[Row, Col - 1].ThermConduc + 
                                              Math.Log(ColCenter(Col) / radiuses[Col - 1]) / dTable[Row, Col].ThermConduc) * 
                                              ColCenter(Col) * Thinkness(Col));
-            double HeatRes2 = 2 * Math.PI / ((Math.Log(radiuses[Col + 1] / ColCenter(Col)) / dTable[Row, Col].ThermConduc +
+            double HeatRes2 = 2 * Math.PI / ((Math.Log(radiuses[Col] / ColCenter(Col)) / dTable[Row, Col].ThermConduc +
                                              Math.Log(ColCenter(Col + 1) / radiuses[Col]) / dTable[Row, Col + 1].ThermConduc) *
                                              ColCenter(Col) * Thinkness(Col));
             
@@ -653,7 +654,7 @@ namespace CalcLibrary.HeatTransfere
 
             if (Row == 0)
                 factor = factors[0, Row] * prevTemp[Row, Col];
-            else 
+            else if (Row == RowCount - 1)
                 factor = factors[2, Row] * currGeothermalTemp;
 
             phi[Row] = -KRC * ((Col == ColCount - 1) ? 0 : prevTemp[Row, Col + 1]) / radiuses[Col] / Thinkness(Col)   - 

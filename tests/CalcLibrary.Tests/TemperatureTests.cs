@@ -11,6 +11,7 @@ namespace CalcLibrary.Tests
         private class Well : IDataSource
         {
             public double FlowRate = 3208;
+            public double Loss = 0;
             public List<double> GetRadiuses() { return new List<double>() { 0.208, 0.178, 0.354 }; }
             public double GetMaxDepth() { return 10000; }
             public double GetDepth() { return 10000; }
@@ -27,7 +28,7 @@ namespace CalcLibrary.Tests
                     aInitialData = new InitialData() { Type = eCellType.Formation, Density = 165, ThermConduc = 1.3, HeatCapacity = 0.2 };
             }
             public double GetTemperature(double aDepth, double aDistance) { return 80 + 0.015 * aDepth; }
-            public double GetAnnularPressureLoss(double aTop, double aBottom) { return 0; }
+            public double GetAnnularPressureLoss(double aTop, double aBottom) { return Loss * (aBottom - aTop); }
             public double GetDrillStringPressureLoss(double aTop, double aBottom) { return 0; }
             public IRPMData GetAnnularMudData(double aDepth) { return HydraulicTests.Mud(); }
             public IRPMData GetInsidePipeMudData(double aDepth) { return GetAnnularMudData(aDepth); }
@@ -56,6 +57,14 @@ namespace CalcLibrary.Tests
             Assert.InRange(calculator.GetTempAnnularSection(25), calculator.GetTempInsidePipe(25) + 0.5, bottom);
             Assert.True(calculator.GetTempAnnularSection(5000) > calculator.GetTempInsidePipe(5000));
             Assert.Equal(80 + 0.015 * 4975, calculator.GetTemp(5000, eCellType.Formation), 0);
+            // friction of 0.1 psi/ft in the annulus, 1000 psi in all, warms the returns
+            double returns = calculator.GetTempAnnularSection(25);
+            well.Loss = 0.1;
+            calculator.SetTempProfile(start);
+            for (int i = 0; i < 12; i++)
+                calculator.Execute(300);
+            Assert.True(calculator.GetTempAnnularSection(25) > returns + 0.1);
+            well.Loss = 0;
 
             calculator.SetTempProfile(start);
             Assert.Equal(bottom, calculator.GetTempInsidePipe(9975), 9);
@@ -65,6 +74,7 @@ namespace CalcLibrary.Tests
                 calculator.Execute(300);
             Assert.Equal(80 + 0.015 * 4975, calculator.GetTempInsidePipe(5000), 1);
             Assert.Equal(80 + 0.015 * 4975, calculator.GetTempAnnularSection(5000), 1);
+            Assert.Equal(80 + 0.015 * 4975, calculator.GetTemp(5000, eCellType.Formation), 3);
             calculator.CurrTemp[99, calculator.ColCount - 1] = 0;
             calculator.ResetLastColumnTemp();
             Assert.Equal(80 + 0.015 * 4975, calculator.CurrTemp[99, calculator.ColCount - 1], 9);
