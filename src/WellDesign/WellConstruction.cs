@@ -351,7 +351,7 @@ namespace CalcLibrary.WellDesign
                 hole = aHoleSections[i] as IWCDetail;
                 // - определение типа кольцевого пространства
 
-                if (hole.Top < pipe.Bottom)
+                if (hole.Top < pipe.Bottom && hole.Bottom > pipe.Top)
                 {
                     // если глубина верха ствола меньше нижней границы обсадной колонны - создаем интервал кольца
                     var rec = new WCDetail();

@@ -188,8 +188,9 @@ namespace CalcLibrary.WellSurvey
                 {
                     aPoint.Angle = Math.Max(0, ((aPoint.Depth - prevStat.Depth) * nextStat.Angle +
                     (nextStat.Depth - aPoint.Depth) * prevStat.Angle) / (nextStat.Depth - prevStat.Depth));
-                    aPoint.Azimuth = Math.Max(0, ((aPoint.Depth - prevStat.Depth) * nextStat.Azimuth +
-                    (nextStat.Depth - aPoint.Depth) * prevStat.Azimuth) / (nextStat.Depth - prevStat.Depth));
+                    double nextAzimuth = prevStat.Azimuth + DifferenceAzimuthR(nextStat.Azimuth * DegreeToRadian, prevStat.Azimuth * DegreeToRadian) / DegreeToRadian;
+                    aPoint.Azimuth = NormalizeAzimuthR(((aPoint.Depth - prevStat.Depth) * nextAzimuth +
+                    (nextStat.Depth - aPoint.Depth) * prevStat.Azimuth) / (nextStat.Depth - prevStat.Depth) * DegreeToRadian) / DegreeToRadian;
                     return;
                 }
                 prevStat = nextStat;

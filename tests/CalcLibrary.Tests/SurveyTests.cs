@@ -41,6 +41,13 @@ namespace CalcLibrary.Tests
             Calculator.CalcIntermediatePoint(stations, point);
             Assert.Equal(45, point.Angle, 9);
             Assert.Equal(60, point.Azimuth, 9);
+            // between 350° and 10° the hole turns through north
+            List<Survey> turn = new List<Survey> { new Survey() { Depth = 1000, Angle = 90, Azimuth = 350 }, new Survey() { Depth = 2000, Angle = 90, Azimuth = 10 } };
+            Calculator.CalcIntermediatePoint(turn, point);
+            Assert.Equal(0, point.Azimuth, 9);
+            point.Depth = 1250;
+            Calculator.CalcIntermediatePoint(turn, point);
+            Assert.Equal(355, point.Azimuth, 9);
             point.Depth = 2500;
             Calculator.CalcIntermediatePoint(stations, point);
             Assert.Equal(60, point.Angle);

@@ -69,6 +69,9 @@ namespace CalcLibrary.Tests
             List<WCDetail> annulars = WellConstruction.BuildAnnulars(hole, pipe);
             Assert.Equal("CasingString 0-1000 127; OpenHole 1000-1500 127; OpenHole 1500-2000 165", Describe(annulars));
             Assert.Equal(new double[] { 311, 216, 216 }, annulars.Select(d => d.OD));
+            // a liner hung at 1500 m meets the open hole alone
+            List<WCDetail> liner = new List<WCDetail>() { new WCDetail(1500, 2000, 178, 152, null, WCDetailType.Pipe) };
+            Assert.Equal("OpenHole 1500-2000 178", Describe(WellConstruction.BuildAnnulars(hole, liner)));
         }
     }
 }
