@@ -122,7 +122,7 @@ namespace CalcLibrary.HoleCleaning
 
         private double Simpson(double a, double b, double eps, double Dh, double Dp, double alpha, double alpha1, double Vp, double ep)
         {
-            int N = 7;
+            int N = 8;
             double h = (b - a) / N;
             int imp;
             imp = 1;
@@ -140,6 +140,7 @@ namespace CalcLibrary.HoleCleaning
             do
             {
                 i++;
+                imp = 1;
                 sum1 = (0);
                 x = (a + h);
                 for (int j = 1; j < N; j++)
@@ -305,7 +306,7 @@ namespace CalcLibrary.HoleCleaning
                 //если начальные значения верны, то
                 if (ChienCorrelation(xc) * ChienCorrelation(xa) > 0) xa = xc; else xb = xc;
                 i++;
-            } while (Math.Abs(xc - xd) > epsilon || xb - xa <= epsilon || i == 1000);
+            } while (Math.Abs(xc - xd) > epsilon && xb - xa > epsilon && i < 1000);
             return (xc);
         }
 
@@ -431,11 +432,11 @@ namespace CalcLibrary.HoleCleaning
             ShRt = CalcShearRate(Qin, Dh, Dp);
             AV = EF_PowerLaw(Vp);
             Re_f = CalcFluidRe(mudWeight, AV, Qin, Dh, Dp);
-            Re_p = CalcParticleRe(cuttingsDensity, Vp, cuttingsSize, KK, nn);
+            Re_p = CalcParticleRe(mudWeight, Vp, cuttingsSize, KK, nn);
             hcEccentric = CalcHc(Dh, Ua, rpm, 1.0, mudWeight, cuttingsLoad, AV);
             hcConcentric = CalcHc(Dh, Ua, rpm, 0.0, mudWeight, cuttingsLoad, AV);
             ysbf = CalcHc(Dh, Ua, rpm, eccentricity, mudWeight, cuttingsLoad, AV);
-            ysbf = Math.Cos(pi / 2.0 - incl) * hcEccentric;
+            ysbf = Math.Cos(pi / 2.0 - incl) * ysbf;
             return 1;
         }
 

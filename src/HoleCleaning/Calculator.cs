@@ -134,7 +134,7 @@ namespace CalcLibrary.HoleCleaning
                     /*если начальные значения верны, то*/
                     if (aFunction(xc) * aFunction(xa) > 0) xa = xc; else xb = xc;
                     i++;
-                } while ((Math.Abs(xc - xd) > epsilon) || ((xb - xa) <= epsilon) || (i == 1000));
+                } while ((Math.Abs(xc - xd) > epsilon) && ((xb - xa) > epsilon) && (i < 1000));
                 return xc;
             }
 
@@ -201,7 +201,7 @@ namespace CalcLibrary.HoleCleaning
                 if (aParticalDensity <= aMudWeight) return 0;
                 if (aHoleID <= aPipeID) throw new ApplicationException(Resources.HoleDiameterGThOuterDiameterOfPipe);
                 if (!(aFann300 > 0 && aFann600 > aFann300)) throw new ApplicationException(Resources.FR600GTh300GThZero);
-                double n = 3.23 * Power.Log10(aFann600 / aFann300);
+                double n = 3.32 * Power.Log10(aFann600 / aFann300);
                 double K = aFann300 / Power.Pow(511, n);
                 double Va = AnnularSection.Velocity(aHoleID, aPipeID, aFlowRate);
                 Va = Speed.mpm_to_ftps(Va) * 60.0;

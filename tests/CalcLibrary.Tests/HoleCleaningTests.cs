@@ -32,10 +32,10 @@ namespace CalcLibrary.Tests
             Assert.InRange(chien, 1.1, 1.4);
             Assert.True(HoleCleaning.Calculator.SettlingVelocity.Chien(1200, HydraulicTests.Mud(), 2.7, 5, 0.8) > chien);
             Assert.InRange(HoleCleaning.Calculator.SettlingVelocity.ItterationsMethod(1200, 22, 6, 5, 2500), 1.1, 1.4);
-            // n = 3.23·log(1.5), K = 40/511ⁿ, annular 83.4 m/min = 273.7 ft/min over a 3.504 in gap:
-            // (2.4·273.7/3.504·(2n + 1)/(3n))ⁿ·200·K·3.504/273.7 = 65.8, then
-            // (20.86 − 10.01)^0.667·175·0.1969/10.01^0.333/65.8^0.333 = 19.46 ft/min = 5.930 m/min
-            Assert.Equal(5.930, HoleCleaning.Calculator.SettlingVelocity.Lapeyrouse(1200, 60, 40, 5, 2500, 216, 127, 2), 3);
+            // n = 3.32·log(1.5), K = 40/511ⁿ, annular 83.4 m/min = 273.7 ft/min over a 3.504 in gap:
+            // (2.4·273.7/3.504·(2n + 1)/(3n))ⁿ·200·K·3.504/273.7 = 64.5, then
+            // (20.86 − 10.01)^0.667·175·0.1969/10.01^0.333/64.5^0.333 = 19.58 ft/min = 5.969 m/min
+            Assert.Equal(5.969, HoleCleaning.Calculator.SettlingVelocity.Lapeyrouse(1200, 60, 40, 5, 2500, 216, 127, 2), 3);
             Assert.Equal(0, HoleCleaning.Calculator.SettlingVelocity.Lapeyrouse(1200, 60, 40, 5, 1100, 216, 127, 2));
             Assert.Equal("Open hole diameter must be greater than outer diameter of the pipe", Assert.Throws<ApplicationException>(() =>
                 HoleCleaning.Calculator.SettlingVelocity.Lapeyrouse(1200, 60, 40, 5, 2500, 127, 127, 2)).Message);
@@ -43,12 +43,12 @@ namespace CalcLibrary.Tests
                 HoleCleaning.Calculator.SettlingVelocity.Lapeyrouse(1200, 40, 40, 5, 2500, 216, 127, 2)).Message);
         }
 
-        private static HoleCleaning.Calculator.ThreeSegments.Output ThreeSegments(double aAngle)
+        private static HoleCleaning.Calculator.ThreeSegments.Output ThreeSegments(double aAngle, double aEccentricity = 1, double aCuttingsSpGr = 2.5)
         {
             return HoleCleaning.Calculator.ThreeSegments.Execute(new HoleCleaning.Calculator.ThreeSegments.Input()
             {
-                MudWeight = 1200, FannReadings = HydraulicTests.Mud(), CuttingsSpGr = 2.5, CuttingsSize = 5, CuttingsSphericity = 0.8,
-                FlowRate = 2, BitSize = 216, HoleDiameter = 216, PipeOD = 127, Eccentricity = 0.5, HoleAngle = aAngle, ROP = 10
+                MudWeight = 1200, FannReadings = HydraulicTests.Mud(), CuttingsSpGr = aCuttingsSpGr, CuttingsSize = 5, CuttingsSphericity = 0.8,
+                FlowRate = 2, BitSize = 216, HoleDiameter = 216, PipeOD = 127, Eccentricity = aEccentricity, HoleAngle = aAngle, ROP = 10
             });
         }
 
@@ -68,6 +68,11 @@ namespace CalcLibrary.Tests
             Assert.InRange(high.StaticBedHeight, 1, 216);
             Assert.True(high.AnnulusVelocity > low.AnnulusVelocity);
             Assert.True(ThreeSegments(60).StaticBedHeight > high.StaticBedHeight);
+            // a pipe off the low side leaves a lower bed
+            Assert.True(ThreeSegments(60, 0.8).StaticBedHeight < ThreeSegments(60).StaticBedHeight);
+            // cuttings barely heavier than the mud settle slowly, and the root search still ends
+            Assert.InRange(ThreeSegments(60, 1, 1.26).SettlingVelocity, 0, 0.01);
+            Assert.Equal(1, new CalcCh() { mudWeight = 1.2, R6 = 8, R3 = 6, sphericity = 0.8, cuttingsSize = 0.005, cuttingsDensity = 1.2037, Angle = 60 }.iterations(30, 300, 0.001));
         }
 
         private static Output Clark(double aFlowRate, double aAngle)
