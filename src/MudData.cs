@@ -102,7 +102,7 @@ namespace CalcLibrary
 
         public static Boolean Equals(IMudData aMD1, IMudData aMD2)
         {
-            return aMD1.MudDensity == aMD2.MudDensity & aMD1.R600 == aMD2.R600 & aMD1.R300 == aMD2.R300 & aMD1.R100 == aMD2.R100 & aMD1.R6 == aMD2.R6 & aMD1.R3 == aMD2.R3;
+            return aMD1.MudDensity == aMD2.MudDensity & aMD1.R600 == aMD2.R600 & aMD1.R300 == aMD2.R300 & aMD1.R200 == aMD2.R200 & aMD1.R100 == aMD2.R100 & aMD1.R6 == aMD2.R6 & aMD1.R3 == aMD2.R3;
         }
 
         public static void Copy(IMudData aFrom, IMudData aTo)

@@ -916,7 +916,7 @@ namespace CalcLibrary.Hydraulic
                 result.FlowType = FlowType.Laminar;
                 // beta is replaced by a regime-specific function of the diameter ratio. It weights
                 // how much running speed is subtracted from the annular velocity.
-                beta = 1 / (2 * Math.Log(beta)) + Math.Pow(beta, 2) / (1 - Math.Pow(beta, 2));
+                beta = 1 / (2 * Math.Log(1 / beta)) - Math.Pow(beta, 2) / (1 - Math.Pow(beta, 2));
             }
             else
             {

@@ -156,7 +156,7 @@ namespace CalcLibrary.Hydraulic
             this.K = Converter.Pressure.lbp100ft2_to_kPa(aFHB.k) * 1000;
             this.m = aFHB.n;
             double x = 10;
-            while (WallShearStress(x) > 0)
+            while (x <= this.ty || WallShearStress(x) > 0)
             {
                 x *= 2;
             }

@@ -111,7 +111,7 @@ namespace CalcLibrary.Hydraulic
                     if (aID == 0)
                         res.PLGradient = DF * Math.Pow(aVelocity, 2) * aMudWeight / (25.81 * ID_OD);
                     else
-                        res.PLGradient = K * Math.Pow(aVelocity, n) * Math.Pow(((2 + (1 / n)) / 0.0208), n) / (144000 * Math.Pow(ID_OD, 1 + n));
+                        res.PLGradient = DF * Math.Pow(aVelocity, 2) * aMudWeight / (21.1 * ID_OD);
                 }
             }
             res.PLGradient = Converter.PressureGradient.psiPft_To_kPaPm(res.PLGradient);

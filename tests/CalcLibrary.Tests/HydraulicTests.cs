@@ -35,6 +35,9 @@ namespace CalcLibrary.Tests
             Assert.True(MudData.Equals(copy, sample));
             copy.R3 = 5;
             Assert.False(MudData.Equals(copy, sample));
+            MudData.Copy(sample, copy);
+            copy.R200 = 33;
+            Assert.False(MudData.Equals(copy, sample));
 
             RPMData readings = Mud();
             Assert.Equal(new double[] { 6, 8, 22, 32, 40, 60 }, RPMData.ToArray(readings));
@@ -100,7 +103,7 @@ namespace CalcLibrary.Tests
         }
 
         [Fact]
-        public void PowerLawLaminarLossInTheAnnulus()
+        public void PowerLawLossInTheAnnulus()
         {
             // n = 3.32·log(60/40) = 0.5846, K = 510·40/511ⁿ = 532.4;
             // gradient = K·3.281ⁿ·((2 + 1/n)/0.0208)ⁿ/(144000·3.504¹⁺ⁿ)·22.6206 = 0.4757 kPa/m
@@ -108,6 +111,24 @@ namespace CalcLibrary.Tests
             Assert.Equal(FlowType.Laminar, loss.FlowType);
             Assert.Equal(0.5846, loss.FlowIndex, 0.0001);
             Assert.Equal(0.4757, loss.PLGradient, 0.0001);
+            // at 300 m/min = 16.40 ft/s the Reynolds number is 10805, f = ((log n + 3.93)/50)/Re^((1.75 − log n)/7) = 0.005323,
+            // gradient = f·16.40²·10.01/(21.1·3.504)·22.6206 = 4.389 kPa/m
+            loss = Calculator.GetMethod("Power Law").PressureLoss(216, 127, 1200, Mud(), 300);
+            Assert.Equal(FlowType.Turbulent, loss.FlowType);
+            Assert.Equal(10805, loss.ReinoldsNumber, 1.0);
+            Assert.Equal(4.389, loss.PLGradient, 0.001);
+        }
+
+        [Fact]
+        public void HershelBulkleyCarriesAHighYieldMud()
+        {
+            // a yield stress of 26.9 Pa: the wall stress, a quarter of gradient times gap, lies above it
+            RPMData thick = new RPMData() { R600 = 120, R300 = 100, R200 = 95, R100 = 90, R6 = 60, R3 = 58 };
+            double yield = ((INKt0Factors)Calculator.GetMethod("Hershel Bulkley").GetRHFactors(thick)).t0;
+            PLData slow = Calculator.PressureLoss("Hershel Bulkley", 216, 127, 1200, thick, 30);
+            PLData faster = Calculator.PressureLoss("Hershel Bulkley", 216, 127, 1200, thick, 60);
+            Assert.True(slow.PLGradient * 0.089 / 4 > yield);
+            Assert.True(faster.PLGradient > slow.PLGradient);
         }
 
         [Fact]
@@ -152,7 +173,11 @@ namespace CalcLibrary.Tests
             PLData turbulent = Calculator.GetMethod(0).PressureLossWhileTripping_Lap(216, 127, 1200, Mud(), 300);
             Assert.Equal(FlowType.Turbulent, turbulent.FlowType);
             Assert.True(turbulent.PLGradient > laminar.PLGradient);
-            Assert.Equal(FlowType.Laminar, Calculator.GetMethod(0).PressureLossWhileTripping(216, 127, 1200, Mud(), 30).FlowType);
+            // the mud clings to the pipe by 1/(2·ln(216/127)) − β²/(1 − β²) = 0.4131 of its speed: (0.8668 − 0.4131·1.640) ft/s
+            // over the gap gives 20·0.1891/(1000·12.28) + 20/(200·3.504) = 0.02885 psi/ft = 0.6525 kPa/m
+            laminar = Calculator.GetMethod(0).PressureLossWhileTripping(216, 127, 1200, Mud(), 30);
+            Assert.Equal(FlowType.Laminar, laminar.FlowType);
+            Assert.Equal(0.6525, laminar.PLGradient, 0.0001);
             Assert.Equal(FlowType.Turbulent, Calculator.GetMethod(0).PressureLossWhileTripping(216, 127, 1200, Mud(), 300).FlowType);
             Assert.Equal("Section outer diameter must be greater than section ID", Assert.Throws<HydraulicMethodException>(() =>
                 Calculator.PressureLossWhileTripping("Bingham", 127, 127, 1200, Mud(), 30)).Message);
