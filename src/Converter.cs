@@ -275,12 +275,10 @@ namespace CalcLibrary
         {
             public static double WattMeterCelcius_to_BtuHourFootFarenhite(double aValue)
             {
-                aValue *= 1.73074;
                 return aValue / 1.73074;
             }
             public static double BtuHourFootFarenhite_to_WattMeterCelcius(double aValue)
             {
-                aValue /= 1.73074;
                 return aValue * 1.73074;
             }
             public static double WattMeterKelvin_to_BtuHourFootFarenhite(double aValue)
@@ -293,7 +291,7 @@ namespace CalcLibrary
             }
             public static double WattMeterKelvin_to_WattMeterCelcius(double aValue)
             {
-                return (aValue /= 1.73074);
+                return aValue;
             }
         }
         public static class Angle

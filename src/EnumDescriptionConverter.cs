@@ -34,7 +34,7 @@ namespace CalcLibrary
         }
         public string ToDescription(Enum aValue)
         {
-            return names[Convert.ToInt32(aValue)];
+            return names[Array.IndexOf(Enum.GetValues(_enum), aValue)];
         }
         public string ToDescription(object aValue)
         {
@@ -42,7 +42,7 @@ namespace CalcLibrary
                 return null;
             try
             {
-                return names[Convert.ToInt32(aValue)];
+                return names[Array.IndexOf(Enum.GetValues(_enum), Enum.ToObject(_enum, aValue))];
             }
             catch
             {
@@ -61,7 +61,7 @@ namespace CalcLibrary
             foreach (Enum aValue in aValues)
             {
                 DescriptionAttribute attribute = aValue.GetType().GetField(aValue.ToString()).GetCustomAttributes(typeof(DescriptionAttribute), false).FirstOrDefault() as DescriptionAttribute;
-                names[Convert.ToInt32(aValue)] = attribute == null ? aValue.ToString() : attribute.Description;
+                names[Array.IndexOf(aValues, aValue)] = attribute == null ? aValue.ToString() : attribute.Description;
                 
             }
             return names;

@@ -18,6 +18,12 @@ namespace CalcLibrary.Tests
             Assert.Null(converter.ToDescription((object)"not a value"));
             Assert.Equal(WCDetailType.Riser, converter.FromDescription("Riser"));
             Assert.Equal("Riser", EnumDescriptionConverter.GetName(WCDetailType.Riser));
+            // values that do not run from 0 keep their order
+            converter = new EnumDescriptionConverter(typeof(PumpType));
+            Assert.Equal(new[] { "Duplex", "Triplex" }, converter.Names);
+            Assert.Equal("Triplex", converter.ToDescription(PumpType.Triplex));
+            Assert.Equal("Duplex", converter.ToDescription((object)2));
+            Assert.Equal(PumpType.Triplex, converter.FromDescription("Triplex"));
         }
     }
 }

@@ -24,6 +24,9 @@ namespace CalcLibrary.Tests
             Assert.Equal(4.448222, Converter.Force.lbf_to_newton(1), 12);
             Assert.Equal(212, Converter.Temperature.C_to_F(100), 12);
             Assert.Equal(100, Converter.Temperature.F_to_C(212), 12);
+            Assert.Equal(1, Converter.ThermalConductivity.WattMeterCelcius_to_BtuHourFootFarenhite(1.73074), 12);
+            Assert.Equal(1.73074, Converter.ThermalConductivity.BtuHourFootFarenhite_to_WattMeterCelcius(1), 12);
+            Assert.Equal(2, Converter.ThermalConductivity.WattMeterKelvin_to_WattMeterCelcius(2), 12);
             Assert.Equal(1, Converter.HPPerArea.wpm_to_hppin2(Converter.HPPerArea.hppin2_to_wpm(1)), 12);
             Assert.Equal(0.158987, Converter.Volume.bbl_to_m3(1), 12);
             Assert.Equal(1, Converter.Mass.lb_to_kg(Converter.Mass.kg_to_lb(1)), 12);
