@@ -100,6 +100,14 @@ namespace CalcLibrary.Tests
             Assert.Equal((fast.MudVelocity - fast.SettlingVelocity) / fast.MudVelocity * 100, fast.TransportRatio, 9);
             Assert.True(fast.Concentration >= fast.FeedingConcentration);
             Assert.True(slow.Concentration > fast.Concentration);
+            // a slower flow lays a bed over more than half the hole
+            Assert.InRange(Clark(0.002, 60).BedHeight, 0.108, 0.216);
+            // small light cuttings held up by a strong gel lay no bed, and the minimum flow rate is still given
+            Hole hole = new Hole() { Angle = 60, OD = 0.216, ID = 0.127, Eccentricity = 0.5 };
+            OperationMode mode = new OperationMode() { FlowRate = 0.01, ROP = 20.0 / 3600, RPM = 60, BitSize = 0.216 };
+            Output gel = new Clark().Execute(hole, mode, new Mud(1200, 120, 100, 95, 90, 60, 58), new Cuttings(0.002, 1300, 0.4, 35));
+            Assert.Equal(0, gel.BedHeight);
+            Assert.True(gel.MinFlowRate > 0);
         }
 
         [Fact]

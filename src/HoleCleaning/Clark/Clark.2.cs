@@ -189,6 +189,8 @@ namespace CalcLibrary.HoleCleaning.Clark
 					var lH = lR > pH ? pH : pD - pH;
 					var lX = lR - lH;
 					lResult = Math.Acos(lX / lR) * lSq - lX * Math.Sqrt(2.0 * lR * lH - this.Pow2(lH));
+					if (lR < pH)
+						lResult = this.PI_div_4 * this.Pow2(pD) - lResult;
 				}
 			}
 			return lResult;
@@ -291,7 +293,7 @@ namespace CalcLibrary.HoleCleaning.Clark
 				var lF1 = 0.0D; var lF2 = 0.0D;
 				for (int i = 0; i < 51; i++) //# To 50
 				{
-					var lA8 = (i - 1) * lF12 + lF9;
+					var lA8 = i * lF12 + lF9;
 					var lA9 = this.Pow2(lA8);
 					var lA10 = this.Pow(this.Pow2(lA9 - this.Pow2(lF11)) / 4.0D / lA9, lA11);
 					lA5[i] = lA8 / lA10;
@@ -390,7 +392,7 @@ namespace CalcLibrary.HoleCleaning.Clark
 				var lBo = Math.Pow((2.0D * pN + 1.0D) / pN, pN) * (pK / 3.0D);
 				lY = Math.Pow((pHD - pPOD) / 2.0D / lV, 1.0D - pN) * lBo;
 				lRe = lSt * lV * pMW / lY;
-				if (lFlowType == FlowType.ftLaminar || lReCrit >= lRe)
+				if (lFlowType == FlowType.ftTurbulent || lReCrit >= lRe)
 					break;
 				lFlowType = FlowType.ftTurbulent;
 				lM = 0.28078D / Math.Pow(pN, 0.18948D);
@@ -492,6 +494,7 @@ namespace CalcLibrary.HoleCleaning.Clark
             //Вычисляем скорость проскальзывания
             double lSV = CalcSlipVel(aCutt.Size, lC, lN1, lX3, lW);
             double lMFR = CalcMinFR(aHole.OD/2, aMode.BitSize/2, aHole.ID /2, Math.Min(aHole.Angle, 90), aCutt.Size, lC, lSV, aMode.ROP, lW, lN1, lX3, aMode.RPM);
+            aMFR = lMFR * 0.002228009;
             
             var lF3 = Math.Pow(lN1, -0.14) * 0.37;
             var lF1 = 1.0 - Math.Pow(1.0 - Math.Pow(lFA, lF3), 1.0 / lF3);
@@ -548,7 +551,6 @@ namespace CalcLibrary.HoleCleaning.Clark
                 X = lv9 / (1.0 - 0.01 * lk3);
             }
 
-            aMFR = lMFR * 0.002228009;
             //Вычисление объема шлама в суспензии
             var lv4 = CalcSuspCutVol(X, lv7, lQC);
             aSCV = lOD <= lB1 ? 0.0 : lv4;
@@ -582,7 +584,7 @@ namespace CalcLibrary.HoleCleaning.Clark
 
 			//минимальный перенос расхода thrMFR
 			Output lOutput = new Output();
-			lOutput.BedHeight = lHB;
+			lOutput.BedHeight = Math.Max(lHB, 0);
 			lOutput.Concentration = lSCV;
 
 			double lV1 = mode.CuttingsRate;
