@@ -108,6 +108,11 @@ namespace CalcLibrary.Tests
             Output gel = new Clark().Execute(hole, mode, new Mud(1200, 120, 100, 95, 90, 60, 58), new Cuttings(0.002, 1300, 0.4, 35));
             Assert.Equal(0, gel.BedHeight);
             Assert.True(gel.MinFlowRate > 0);
+            // a thin mud turns turbulent, which lowers its minimum flow rate below 30 L/s: no bed
+            mode.FlowRate = 0.03;
+            Output thin = new Clark().Execute(hole, mode, new Mud(1050, 12, 7, 5, 3, 1.2, 1), new Cuttings(0.005, 2500, 0.4, 35));
+            Assert.InRange(thin.MinFlowRate, 0.001, 0.03);
+            Assert.Equal(0, thin.BedHeight);
         }
 
         [Fact]
