@@ -410,6 +410,7 @@ namespace CalcLibrary.HCTS
       if (Errors == null)
         Errors = new List<string>();
       Errors.Clear();
+      CheckData(Errors);
       if (Errors.Count != 0)
         throw new Exception("Missing Input Data!");
 

@@ -184,6 +184,9 @@ namespace CalcLibrary.Tests
             Project().CheckData(errors);
             Assert.Empty(errors);
             Assert.Equal("Cutting Size Value Should Be More Than 0!", Assert.Throws<Exception>(() => project.CuttingSize = 0).Message);
+            // a project with missing data is not calculated
+            Assert.Equal("Missing Input Data!", Assert.Throws<Exception>(() => project.Calculate(null)).Message);
+            Assert.Equal(5, project.Errors.Count);
         }
 
         [Fact]
