@@ -4,7 +4,6 @@ using CalcLibrary.Hydraulic;
 using CalcLibrary.HoleCleaning;
 using CalcLibrary;
 using CalcLibrary.Properties;
-using Power = System.Math;
 
 namespace CalcLibrary.HoleCleaning
 {
@@ -78,8 +77,8 @@ namespace CalcLibrary.HoleCleaning
 			aYP = Pressure.kPa_tp_lbf100ft2(aYP);
 			aMudWeight = Density.kgm3_to_ppg(aMudWeight);
 			aVelocity = Speed.mpm_to_ftps(aVelocity) * 60.0;
-			double n = 3.322 * Power.Log10((2.0 * aPV + aYP) / (aPV + aYP));
-			return Power.Round(Power.Pow(511.0, 1.0 - n) * (aPV + aYP) * aMudWeight * aVelocity / 400000.0, 2);
+			double n = 3.322 * Math.Log10((2.0 * aPV + aYP) / (aPV + aYP));
+			return Math.Round(Math.Pow(511.0, 1.0 - n) * (aPV + aYP) * aMudWeight * aVelocity / 400000.0, 2);
 		}
 
         /// <summary>
@@ -175,7 +174,7 @@ namespace CalcLibrary.HoleCleaning
 				for (int i = 0; i <= 15; i++)
 				{
 					double va1 = 12 * lastVs / diameter;
-					double RePc = 100.0 * K * Power.Pow(va1, n - 1);
+					double RePc = 100.0 * K * Math.Pow(va1, n - 1);
 					Vs = 0.01294 * RePc / pm / diameter * (Math.Sqrt(1 + 17106.53 * diameter * (ps / pm - 1) * Math.Pow(diameter * pm / RePc, 2)) - 1);
 					if (Vs == lastVs || Vs == 0)
 						break;
@@ -201,17 +200,17 @@ namespace CalcLibrary.HoleCleaning
                 if (aParticalDensity <= aMudWeight) return 0;
                 if (aHoleID <= aPipeID) throw new ApplicationException(Resources.HoleDiameterGThOuterDiameterOfPipe);
                 if (!(aFann300 > 0 && aFann600 > aFann300)) throw new ApplicationException(Resources.FR600GTh300GThZero);
-                double n = 3.32 * Power.Log10(aFann600 / aFann300);
-                double K = aFann300 / Power.Pow(511, n);
+                double n = 3.32 * Math.Log10(aFann600 / aFann300);
+                double K = aFann300 / Math.Pow(511, n);
                 double Va = AnnularSection.Velocity(aHoleID, aPipeID, aFlowRate);
                 Va = Speed.mpm_to_ftps(Va) * 60.0;
                 aHoleID = Length.mm_To_in(aHoleID);
                 aPipeID = Length.mm_To_in(aPipeID);
                 aMudWeight = Density.kgm3_to_ppg(aMudWeight);
-                double Vs = Power.Pow(2.4 * Va / (aHoleID - aPipeID)* (2 * n + 1) / (3 * n), n) * (200 * K * (aHoleID - aPipeID))/ Va;
+                double Vs = Math.Pow(2.4 * Va / (aHoleID - aPipeID)* (2 * n + 1) / (3 * n), n) * (200 * K * (aHoleID - aPipeID))/ Va;
                 aParticalDensity = Density.kgm3_to_ppg(aParticalDensity);
                 aParticleSize = Length.mm_To_in(aParticleSize);
-                Vs = Power.Pow(aParticalDensity - aMudWeight, 0.667) * 175 * aParticleSize / Power.Pow(aMudWeight, 0.333) / Power.Pow(Vs, 0.333);
+                Vs = Math.Pow(aParticalDensity - aMudWeight, 0.667) * 175 * aParticleSize / Math.Pow(aMudWeight, 0.333) / Math.Pow(Vs, 0.333);
                 return Speed.ftps_to_mpm(Vs / 60);
             }
 		}
@@ -347,7 +346,7 @@ namespace CalcLibrary.HoleCleaning
 				{
                     result.SettlingVelocity = SettlingVelocity.Chien(aData.MudWeight, aData.FannReadings, aData.CuttingsSpGr, aData.CuttingsSize, aData.CuttingsSphericity);
                     result.AnnulusVelocity = Hydraulic.Calculator.GetVelocity(Area.Annulus(aData.HoleDiameter, aData.PipeOD) / 1000000.0, aData.FlowRate);
-					result.TransportRatio = Power.Round(Calculator.TransportEffecienty(result.AnnulusVelocity, result.SettlingVelocity, aData.HoleAngle) / 100, 2);
+					result.TransportRatio = Math.Round(Calculator.TransportEffecienty(result.AnnulusVelocity, result.SettlingVelocity, aData.HoleAngle) / 100, 2);
                     result.CuttingsConcentration = Calculator.GetCuttingConcentration(aData.ROP, aData.BitSize, aData.FlowRate, result.TransportRatio * 100);
 				}
                 else
@@ -373,7 +372,7 @@ namespace CalcLibrary.HoleCleaning
                     result.SettlingVelocity = SettlingVelocity.Chien(aData.MudWeight, aData.FannReadings, aData.CuttingsSpGr, aData.CuttingsSize, aData.CuttingsSphericity);
                     result.AnnulusVelocity = Hydraulic.Calculator.GetVelocity(HCTS.Calculator.FlowArea(aData.HoleDiameter, aData.PipeOD, aData.Eccentricity, 
                         result.StaticBedHeight + result.MovingBedHeight) / 1000000.0, aData.FlowRate);
-                    result.TransportRatio = Power.Round(Calculator.TransportEffecienty(result.AnnulusVelocity, result.SettlingVelocity, aData.HoleAngle) / 100, 2);
+                    result.TransportRatio = Math.Round(Calculator.TransportEffecienty(result.AnnulusVelocity, result.SettlingVelocity, aData.HoleAngle) / 100, 2);
                     return result;
                 }
 				return result;
