@@ -433,10 +433,10 @@ namespace CalcLibrary.HCTS
             {
                 if (Owner == null) return 0;
 
-                double PV = Owner.Owner.R300;
-                double YP = Owner.Owner.R600;
-                double FlowBehaviorIndex = 3.322 * Math.Log10(YP / PV);
-                double ConsistFactor = 511 * PV / Math.Pow(511, FlowBehaviorIndex);
+                double R300 = Owner.Owner.R300;
+                double R600 = Owner.Owner.R600;
+                double FlowBehaviorIndex = 3.322 * Math.Log10(R600 / R300);
+                double ConsistFactor = 511 * R300 / Math.Pow(511, FlowBehaviorIndex);
                 double VA = ReturnVelocity * 60 / 0.3048;
 
                 return (ConsistFactor)*VA * Owner.Owner.FluidDensity / 400000;

@@ -33,14 +33,14 @@ namespace CalcLibrary.Hydraulic
                 var Bn = new double[6]; for (int c = 0; c < 6; c++) Bn[c] = aStress[c] * Math.Log(aStress[c]);
                 var Cn = new double[6]; for (int c = 0; c < 6; c++) Cn[c] = Bn[c] * readings[c];
                 var Dn = new double[6]; for (int c = 0; c < 6; c++) Dn[c] = readings[c] * An[c];
-                var lnK = (An.Sum() * Bn.Sum() - aStress.Sum() * Cn.Sum()) / (An.Sum() * An.Sum() - aStress.Sum() * Dn.Sum());
-                var n = (Bn.Sum() - lnK * An.Sum()) / aStress.Sum();
-                CalcRheology(new HershelBulkley.Factors() { t0 = arFact, n = lnK, lnk = n }, newReading, null);
+                var n = (An.Sum() * Bn.Sum() - aStress.Sum() * Cn.Sum()) / (An.Sum() * An.Sum() - aStress.Sum() * Dn.Sum());
+                var lnK = (Bn.Sum() - n * An.Sum()) / aStress.Sum();
+                CalcRheology(new HershelBulkley.Factors() { t0 = arFact, n = n, lnk = lnK }, newReading, null);
                 var sn = RPMData.GetSquareError(aFannData, newReading);
                 if (!(sn < error))
                     break;
-                res.lnk = n;
-                res.n = lnK;
+                res.lnk = lnK;
+                res.n = n;
                 res.t0 = arFact;
                 error = sn;
             }

@@ -150,8 +150,8 @@ namespace CalcLibrary.WellSurvey
                 {
                     q = (aDistance - (firstDepth - aTop)) / (currStat.Depth - firstDepth);
                 }
-                sx += v.Item1 * q;
-                sy += v.Item2 * q;
+                sy += v.Item1 * q;
+                sx += v.Item2 * q;
                 if (aDistance <= currStat.Depth - aTop) break;
                 firstDepth = currStat.Depth;
                 prevStat = currStat;
@@ -159,8 +159,8 @@ namespace CalcLibrary.WellSurvey
                 {
                     v = HorizontalDisplacement(aDistance - (firstDepth - aTop), currStat.Angle,
                             currStat.Azimuth, currStat.Angle, currStat.Azimuth);
-                    sx += v.Item1 * q;
-                    sy += v.Item2 * q;
+                    sy += v.Item1 * q;
+                    sx += v.Item2 * q;
                 }
             }
             var result = Math.Pow(sx, 2.0) + Math.Pow(sy, 2.0);

@@ -482,10 +482,10 @@ namespace CalcLibrary.HoleCleaning.Clark
             // половина высоты потока бурового раствора (снизу)
             double lHC = lID <= lCSE ? (lCSE - lID) * 0.5 : lDEL * 0.5;
 			
-			double lP0=0,lK1=0,lN1=0,lK=0;
+			double lP0=0,lK1=0,lN1=0,lPV=0;
 
             //Расчет реологических параметров
-            CalcRhParams(aMud, ref lK, ref lP0, ref lN1, ref lK1);
+            CalcRhParams(aMud, ref lPV, ref lP0, ref lN1, ref lK1);
             //Относительная плотность бурового раствора и шлама, зап.параметры
             double SW = Converter.Density.kgm3_to_ppg(aMud.Weight); //Относительная плотность бурового раствора
             double SC = Converter.Density.kgm3_to_ppg(aCutt.Density); //Относительная плотность шлама
@@ -517,7 +517,7 @@ namespace CalcLibrary.HoleCleaning.Clark
 			for (var i = 0; i < 10; i++)
 			{
                 var lG35 = lYM;
-                lYP = 5.0D * lP0 * lDEL / (lYM + lG145) + lK;
+                lYP = 5.0D * lP0 * lDEL / (lYM + lG145) + lPV;
                 
                 if (lYP >= 53.0D)
                     lYM = (lYP - 53.0D) * 0.02554 + 3.28;
@@ -528,7 +528,7 @@ namespace CalcLibrary.HoleCleaning.Clark
                     break;
             }
 
-            lYP = 5.0D * lP0 * lDEL / (lYM + lG145) + lK;
+            lYP = 5.0D * lP0 * lDEL / (lYM + lG145) + lPV;
             var lk3 = (1.0 - lGPMBU / lMFR) * (100.0 - aCutt.BedPorosity * 100.0) * (0.97 - lYP * 0.00231);
 
             if (lk3 <= 0.0D) lk3 = 0.0D;
