@@ -56,12 +56,12 @@ namespace CalcLibrary
         }
         public static string[] GetNames(Type aEnum)
         {
-            Array aValues = Enum.GetValues(aEnum);
-            string[] names = new string[aValues.Length];
-            foreach (Enum aValue in aValues)
+            Array values = Enum.GetValues(aEnum);
+            string[] names = new string[values.Length];
+            foreach (Enum value in values)
             {
-                DescriptionAttribute attribute = aValue.GetType().GetField(aValue.ToString()).GetCustomAttributes(typeof(DescriptionAttribute), false).FirstOrDefault() as DescriptionAttribute;
-                names[Array.IndexOf(aValues, aValue)] = attribute == null ? aValue.ToString() : attribute.Description;
+                DescriptionAttribute attribute = value.GetType().GetField(value.ToString()).GetCustomAttributes(typeof(DescriptionAttribute), false).FirstOrDefault() as DescriptionAttribute;
+                names[Array.IndexOf(values, value)] = attribute == null ? value.ToString() : attribute.Description;
                 
             }
             return names;

@@ -1006,7 +1006,7 @@ namespace CalcLibrary.HCTS
                        ref double a,
                        ref double b)
     {
-      long _CandLUMBAI = 1;
+      long iterations = 1;
       double H = 1E-06;
       double EPSL = 0.005;
       double error = 1;
@@ -1020,11 +1020,11 @@ namespace CalcLibrary.HCTS
         {
           double CT = 0;
           double HB = b;
-          _CandLUMBAI = _CandLUMBAI + 1;
-          if (_CandLUMBAI > 750)
+          iterations = iterations + 1;
+          if (iterations > 750)
             return 0;
 
-          if (_CandLUMBAI > 400)
+          if (iterations > 400)
             EPSL = 0.05;
 
           b = (1 + H) * HB;
@@ -1060,7 +1060,7 @@ namespace CalcLibrary.HCTS
           }
         }
       }
-      return _CandLUMBAI;
+      return iterations;
     }
 
     #region HE2 Function
@@ -1135,7 +1135,7 @@ namespace CalcLibrary.HCTS
       return X5;
     }
 
-    private void NewMethod(out double tt0log_sum, out double tt0logsrlog_sum, out double srlog2_sum,
+    private void GetLogSumsForN(out double tt0log_sum, out double tt0logsrlog_sum, out double srlog2_sum,
       out double srlog_sum)
     {
       // calculates sums for equation n(X5)
@@ -1159,13 +1159,13 @@ namespace CalcLibrary.HCTS
     {
       double srlog2_sum, srlog_sum, tt0log_sum, tt0logsrlog_sum;
 
-      NewMethod(out tt0log_sum, out tt0logsrlog_sum, out srlog2_sum, out srlog_sum);
+      GetLogSumsForN(out tt0log_sum, out tt0logsrlog_sum, out srlog2_sum, out srlog_sum);
 
       return (tt0log_sum * srlog_sum - 6 * tt0logsrlog_sum) /
         (Math.Pow(srlog_sum, 2) - 6 * srlog2_sum);
     }
 
-    private void NewMethod2(out double srlog_sum, out double tt0log_sum)
+    private void GetLogSumsForK(out double srlog_sum, out double tt0log_sum)
     {
       double[] X5 = Get_tt0(fTau0);
       srlog_sum = 0;
@@ -1180,7 +1180,7 @@ namespace CalcLibrary.HCTS
     private double Getk()
     {
       double srlog_sum, tt0log_sum;
-      NewMethod2(out srlog_sum, out tt0log_sum);
+      GetLogSumsForK(out srlog_sum, out tt0log_sum);
       return Math.Exp(2.303 * ((tt0log_sum - Getn() * srlog_sum) / 6));
     }
     private double Getk_Pa_s()

@@ -175,7 +175,7 @@ namespace CalcLibrary.HCTS
 		{
 			double t = 0;
 			double r = 0;
-			double var = 0;
+			double volume = 0;
 			double vSum = 0;
 			double cSum = 0;
 			double cValue;
@@ -184,9 +184,9 @@ namespace CalcLibrary.HCTS
 				if (t >= aBottom) break;
 				if (t + item.Length > aTop)
 				{
-					var = Volume.Cilinder(item.OD / 1000.0, item.ID / 1000.0, Math.Min(aBottom, t + item.Length) - Math.Max(aTop, t));
-					cValue = item.CuttConcentration * var;
-					vSum = vSum + var;
+					volume = Volume.Cilinder(item.OD / 1000.0, item.ID / 1000.0, Math.Min(aBottom, t + item.Length) - Math.Max(aTop, t));
+					cValue = item.CuttConcentration * volume;
+					vSum = vSum + volume;
 					cSum = cSum + cValue;
 				}
 				t = t + item.Length;
@@ -194,8 +194,8 @@ namespace CalcLibrary.HCTS
 			if (t <= aBottom && aList.Count > 0)
 			{
 				ISection last = aList[aList.Count - 1] as ISection;
-				var = Volume.Cilinder(last.OD / 1000.0, last.ID / 1000.0, aBottom - t);
-				vSum = vSum + var;
+				volume = Volume.Cilinder(last.OD / 1000.0, last.ID / 1000.0, aBottom - t);
+				vSum = vSum + volume;
 			}
 			if (vSum != 0)
 			{

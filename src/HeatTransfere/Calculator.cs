@@ -112,9 +112,9 @@ namespace CalcLibrary.HeatTransfere
 
         public void InitializeData()
         {
-            List<double> TempRadioues = dataSource.GetRadiuses();
+            List<double> sourceRadiuses = dataSource.GetRadiuses();
             radiuses.Clear();
-            foreach (double d in TempRadioues)
+            foreach (double d in sourceRadiuses)
                 if (!radiuses.Contains(d))
                     radiuses.Add(d);
             radiuses.Sort();
@@ -265,16 +265,16 @@ namespace CalcLibrary.HeatTransfere
             
 
             //переводим об/мин в рад/сек и умножаем на крутящий момент и делим на энергетическии эквиаэлент
-            double XXXX = 2*Math.PI*currRPM*currTorque/ 33000;
+            double rotaryPower = 2*Math.PI*currRPM*currTorque/ 33000;
 
                                                                               
             if (dTable[Row, Col].Type == eCellType.AnnularSection)
             {
-                QL += XXXX*(1-torqueOnBit/100)*GetDZ(Row)/currDepth;
+                QL += rotaryPower*(1-torqueOnBit/100)*GetDZ(Row)/currDepth;
             }
             if (dTable[Row, Col].Type == eCellType.InsidePipe || Row == rowCount - 1)
             {
-                QL += XXXX * (torqueOnBit / 100) +
+                QL += rotaryPower * (torqueOnBit / 100) +
                       2 * Math.PI * dataSource.GetMotorRPM() * currTorque * torqueOnBit / 100 / 33000;
             }
             

@@ -351,24 +351,24 @@ namespace CalcLibrary.HoleCleaning
 				}
                 else
                 {
-                    CalcCh gk = new CalcCh();
-                    gk.mudWeight = aData.MudWeight / 1000;
-                    gk.R6 = aData.FannReadings.R6;
-                    gk.R3 = aData.FannReadings.R3;
-                    gk.sphericity = aData.CuttingsSphericity;
-                    gk.cuttingsSize = aData.CuttingsSize / 1000;
-                    gk.cuttingsDensity = aData.CuttingsSpGr;
-                    gk.Dh = aData.HoleDiameter / 1000;
-                    gk.Dp = aData.PipeOD / 1000;
-                    gk.Angle = aData.HoleAngle;
-                    gk.Qin = aData.FlowRate / 60;
-                    gk.ROP = aData.ROP / 3600;
-                    gk.bitSize = aData.BitSize / 1000;
-                    gk.eccentricity = aData.Eccentricity;
-					if (gk.iterations(30, 300, 0.001) == 0)
-						gk.iterations(10, 1000, 0.001);
-                    result.StaticBedHeight = gk.StaticBedHeight * 1000;
-                    result.MovingBedHeight = gk.MovingBedHeight * 1000;
+                    CalcCh calcCh = new CalcCh();
+                    calcCh.mudWeight = aData.MudWeight / 1000;
+                    calcCh.R6 = aData.FannReadings.R6;
+                    calcCh.R3 = aData.FannReadings.R3;
+                    calcCh.sphericity = aData.CuttingsSphericity;
+                    calcCh.cuttingsSize = aData.CuttingsSize / 1000;
+                    calcCh.cuttingsDensity = aData.CuttingsSpGr;
+                    calcCh.Dh = aData.HoleDiameter / 1000;
+                    calcCh.Dp = aData.PipeOD / 1000;
+                    calcCh.Angle = aData.HoleAngle;
+                    calcCh.Qin = aData.FlowRate / 60;
+                    calcCh.ROP = aData.ROP / 3600;
+                    calcCh.bitSize = aData.BitSize / 1000;
+                    calcCh.eccentricity = aData.Eccentricity;
+					if (calcCh.iterations(30, 300, 0.001) == 0)
+						calcCh.iterations(10, 1000, 0.001);
+                    result.StaticBedHeight = calcCh.StaticBedHeight * 1000;
+                    result.MovingBedHeight = calcCh.MovingBedHeight * 1000;
                     result.SettlingVelocity = SettlingVelocity.Chien(aData.MudWeight, aData.FannReadings, aData.CuttingsSpGr, aData.CuttingsSize, aData.CuttingsSphericity);
                     result.AnnulusVelocity = Hydraulic.Calculator.GetVelocity(HCTS.Calculator.FlowArea(aData.HoleDiameter, aData.PipeOD, aData.Eccentricity, 
                         result.StaticBedHeight + result.MovingBedHeight) / 1000000.0, aData.FlowRate);

@@ -61,10 +61,10 @@ namespace CalcLibrary.Hydraulic
         {
             Factors res = new Factors();
             RPMData shearRate = GetShearRate();
-            RPMData stearStress = GetShearStress(aFannData);
+            RPMData shearStress = GetShearStress(aFannData);
             
-            res.t0 = (stearStress.R600 * shearRate.R300 - stearStress.R300 * shearRate.R600) / (shearRate.R300 - shearRate.R600);
-            res.a = (stearStress.R300 - res.t0) / shearRate.R300;
+            res.t0 = (shearStress.R600 * shearRate.R300 - shearStress.R300 * shearRate.R600) / (shearRate.R300 - shearRate.R600);
+            res.a = (shearStress.R300 - res.t0) / shearRate.R300;
             return res;
         }
 

@@ -17,7 +17,7 @@ namespace CalcLibrary.Hydraulic
         {
 
             var rRate = GetShearRate();
-            var stearStress = GetShearStress(aFannData);
+            var shearStress = GetShearStress(aFannData);
             RPMData.Ln(rRate);
             RPMData newReading = new RPMData();
             var res = new HershelBulkley.Factors();
@@ -27,14 +27,14 @@ namespace CalcLibrary.Hydraulic
                 readings[c] = Math.Log(readings[c]);
             for (double arFact = 0; arFact < 100; arFact += 0.01)
             {
-                var aStress = RPMData.ToArray(GetShearStress(aFannData));
-                for (int c = 0; c < 6; c++) aStress[c] -= arFact;
-                var An = new double[6]; for (int c = 0; c < 6; c++) An[c] = readings[c] * aStress[c];
-                var Bn = new double[6]; for (int c = 0; c < 6; c++) Bn[c] = aStress[c] * Math.Log(aStress[c]);
+                var stress = RPMData.ToArray(GetShearStress(aFannData));
+                for (int c = 0; c < 6; c++) stress[c] -= arFact;
+                var An = new double[6]; for (int c = 0; c < 6; c++) An[c] = readings[c] * stress[c];
+                var Bn = new double[6]; for (int c = 0; c < 6; c++) Bn[c] = stress[c] * Math.Log(stress[c]);
                 var Cn = new double[6]; for (int c = 0; c < 6; c++) Cn[c] = Bn[c] * readings[c];
                 var Dn = new double[6]; for (int c = 0; c < 6; c++) Dn[c] = readings[c] * An[c];
-                var n = (An.Sum() * Bn.Sum() - aStress.Sum() * Cn.Sum()) / (An.Sum() * An.Sum() - aStress.Sum() * Dn.Sum());
-                var lnK = (Bn.Sum() - n * An.Sum()) / aStress.Sum();
+                var n = (An.Sum() * Bn.Sum() - stress.Sum() * Cn.Sum()) / (An.Sum() * An.Sum() - stress.Sum() * Dn.Sum());
+                var lnK = (Bn.Sum() - n * An.Sum()) / stress.Sum();
                 CalcRheology(new HershelBulkley.Factors() { t0 = arFact, n = n, lnk = lnK }, newReading, null);
                 var sn = RPMData.GetSquareError(aFannData, newReading);
                 if (!(sn < error))

@@ -55,15 +55,15 @@ namespace CalcLibrary.Hydraulic
         public override object GetRHFactors(IRPMData aFannData)
         {
             var rRate = GetShearRate();
-            var stearStress = GetShearStress(aFannData);
+            var shearStress = GetShearStress(aFannData);
             var hedstrom = Math.Sqrt(rRate.R600 * rRate.R3);
-            var T0 = (stearStress.R6 + (stearStress.R100 - stearStress.R6) / (rRate.R100 - rRate.R6) * (hedstrom - rRate.R6));
-            var t0 = (T0 * T0 - stearStress.R600 * stearStress.R3) / (2 * T0 - stearStress.R600 - stearStress.R3);
+            var T0 = (shearStress.R6 + (shearStress.R100 - shearStress.R6) / (rRate.R100 - rRate.R6) * (hedstrom - rRate.R6));
+            var t0 = (T0 * T0 - shearStress.R600 * shearStress.R3) / (2 * T0 - shearStress.R600 - shearStress.R3);
             
             RPMData.Ln(rRate);
 
             RPMData tmp = new RPMData();
-            RPMData.Write(stearStress, tmp);
+            RPMData.Write(shearStress, tmp);
             RPMData.Plus(tmp, -t0);
             RPMData.Ln(tmp);
 
@@ -103,14 +103,14 @@ namespace CalcLibrary.Hydraulic
             var clear = aOD / 12.0 - aID / 12.0;
             var RGP = aID == 0 ? (6 * an + 2) / an : (8 * an + 4) / an;
             var RZF = aID == 0 ? 3 * an + 1 : 4 * an + 2;
-            var ID_OD = aOD - aID;
+            var clearence = aOD - aID;
             var r0 = aOD / 24.0 - aID / 24.0;
             var t2 = Math.Pow(aOD / 24.0, 2) - Math.Pow(aID / 24.0, 2);
 
             var flow = CalcLibrary.Converter.FlowRate.M3PM_To_GPM(CalcLibrary.AnnularSection.FlowRate(CalcLibrary.Converter.Length.in_To_mm(aOD), CalcLibrary.Converter.Length.in_To_mm(aID), CalcLibrary.Converter.Speed.ftps_to_mpm(aVelocity)));
             double r2 = 0;
             if (aID == 0)
-                r2 = 1 - (1 / (2 * an + 1)) * (at0 / (at0 + ak * Math.Pow(((3 * an + 1) * flow * 0.002228 / (an * Math.PI * Math.Pow(ID_OD / 24, 3))), an)));
+                r2 = 1 - (1 / (2 * an + 1)) * (at0 / (at0 + ak * Math.Pow(((3 * an + 1) * flow * 0.002228 / (an * Math.PI * Math.Pow(clearence / 24, 3))), an)));
            else
                 r2 = 1 - (1 / (an + 1)) * (at0 / (at0 + ak * Math.Pow((2 * (2 * an + 1) / (an * r0)) * (flow * 0.002228 / (Math.PI * (t2))), an)));
             return RGP * (aMudWeight * 7.48 * Math.Pow(aVelocity, 2 - an) * Math.Pow(clear / 2, an) / (at0 * Math.Pow(clear / (2 * aVelocity), an) + ak * Math.Pow(RZF / (an * r2), an)));
@@ -151,10 +151,10 @@ namespace CalcLibrary.Hydraulic
             }
             else
                 return res;
-            var aFHB = GetRHFactors(aRheology) as INKt0Factors;
-            this.ty = aFHB.t0 * 1000;
-            this.K = Converter.Pressure.lbp100ft2_to_kPa(aFHB.k) * 1000;
-            this.m = aFHB.n;
+            var factors = GetRHFactors(aRheology) as INKt0Factors;
+            this.ty = factors.t0 * 1000;
+            this.K = Converter.Pressure.lbp100ft2_to_kPa(factors.k) * 1000;
+            this.m = factors.n;
             double x = 10;
             while (x <= this.ty || WallShearStress(x) > 0)
             {
@@ -215,10 +215,10 @@ namespace CalcLibrary.Hydraulic
         {
             this.D = (aID != 0) ? Clark.HydraulicDiameter(aOD, aID, 0, 0) / 1000 : aOD / 1000;
             double x = 0.01;
-            var aFHB = GetRHFactors(aRheology) as INKt0Factors;
-            this.ty = aFHB.t0 * 1000;
-            this.K = Converter.Pressure.lbp100ft2_to_kPa(aFHB.k) * 1000;
-            this.m = aFHB.n;
+            var factors = GetRHFactors(aRheology) as INKt0Factors;
+            this.ty = factors.t0 * 1000;
+            this.K = Converter.Pressure.lbp100ft2_to_kPa(factors.k) * 1000;
+            this.m = factors.n;
             Func<double,double> REsol = av => {
                 v= av;
                 double vtw = 0; 

@@ -44,11 +44,11 @@ namespace CalcLibrary.Hydraulic
         {
             Factors ret = new Factors();
             var shearRate = GetShearRate();
-            var stearStress = GetShearStress(aFannData);
+            var shearStress = GetShearStress(aFannData);
             RPMData.Ln(shearRate);
-            RPMData.Ln(stearStress);
-            ret.b = (stearStress.R600 * shearRate.R300 - stearStress.R300 * shearRate.R600) / (shearRate.R300 - shearRate.R600);
-            ret.a = (stearStress.R300 - ret.b) / shearRate.R300;
+            RPMData.Ln(shearStress);
+            ret.b = (shearStress.R600 * shearRate.R300 - shearStress.R300 * shearRate.R600) / (shearRate.R300 - shearRate.R600);
+            ret.a = (shearStress.R300 - ret.b) / shearRate.R300;
             return ret;
         }
         /// <summary>
@@ -81,10 +81,10 @@ namespace CalcLibrary.Hydraulic
             var res = base.PressureLoss(aOD, aID, aMudWeight, aRheology, aVelocity, true);
             var n = 3.32 * Math.Log10(aRheology.R600 / aRheology.R300);
             var K = 510 * aRheology.R300 / Math.Pow(511, n);
-            var ID_OD = Converter.Length.mm_To_in(aOD - aID);
+            var clearence = Converter.Length.mm_To_in(aOD - aID);
             aMudWeight = Converter.Density.kgm3_to_ppg(aMudWeight);
             aVelocity = Converter.Speed.mpm_to_ftps(aVelocity);
-            res.ReinoldsNumber = PowerLaw.GetPEfact(aID) * aMudWeight * Math.Pow(aVelocity, 2 - n) * Math.Pow(PowerLaw.GetREfact(aID) * ID_OD / (((aID == 0) ? 3 : 2) + (1 / n)), n) / K;
+            res.ReinoldsNumber = PowerLaw.GetPEfact(aID) * aMudWeight * Math.Pow(aVelocity, 2 - n) * Math.Pow(PowerLaw.GetREfact(aID) * clearence / (((aID == 0) ? 3 : 2) + (1 / n)), n) / K;
             if (aVelocity > 0)
             {
                 if (res.ReinoldsNumber <= 2100)
@@ -96,12 +96,12 @@ namespace CalcLibrary.Hydraulic
                     res.FlowType = FlowType.Turbulent;
                 }
             }
-            res.CriticalVelocity = Converter.Speed.ftps_to_mpm(Math.Exp((-Math.Log(2100 * K / (PowerLaw.GetPEfact(aID) * aMudWeight)) + Math.Log(PowerLaw.GetREfact(aID) * ID_OD * n / (((aID == 0) ? 3 : 2) * n + 1)) * n) / (n - 2)));
+            res.CriticalVelocity = Converter.Speed.ftps_to_mpm(Math.Exp((-Math.Log(2100 * K / (PowerLaw.GetPEfact(aID) * aMudWeight)) + Math.Log(PowerLaw.GetREfact(aID) * clearence * n / (((aID == 0) ? 3 : 2) * n + 1)) * n) / (n - 2)));
             if (aVelocity > 0)
             {
                 if (res.ReinoldsNumber <= 2100)
                 {
-                    res.PLGradient = K * Math.Pow(aVelocity, n) * Math.Pow((((aID == 0) ? 3 : 2) + (1 / n)) / PowerLaw.GetREfact(aID), n) / (144000 * Math.Pow(ID_OD, 1 + n));
+                    res.PLGradient = K * Math.Pow(aVelocity, n) * Math.Pow((((aID == 0) ? 3 : 2) + (1 / n)) / PowerLaw.GetREfact(aID), n) / (144000 * Math.Pow(clearence, 1 + n));
                 }
                 else
                 {
@@ -109,9 +109,9 @@ namespace CalcLibrary.Hydraulic
                     var F = (1.75 - Math.Log10(n)) / 7;
                     var DF = E / Math.Pow(res.ReinoldsNumber, F);
                     if (aID == 0)
-                        res.PLGradient = DF * Math.Pow(aVelocity, 2) * aMudWeight / (25.81 * ID_OD);
+                        res.PLGradient = DF * Math.Pow(aVelocity, 2) * aMudWeight / (25.81 * clearence);
                     else
-                        res.PLGradient = DF * Math.Pow(aVelocity, 2) * aMudWeight / (21.1 * ID_OD);
+                        res.PLGradient = DF * Math.Pow(aVelocity, 2) * aMudWeight / (21.1 * clearence);
                 }
             }
             res.PLGradient = Converter.PressureGradient.psiPft_To_kPaPm(res.PLGradient);
@@ -158,9 +158,9 @@ namespace CalcLibrary.Hydraulic
         {
             var n = 3.32 * Math.Log10(aRheology.R600 / aRheology.R300);
             var K = 510 * aRheology.R300 / Math.Pow(511, n);
-            var ID_OD = Converter.Length.mm_To_in(aOD - aID);
+            var clearence = Converter.Length.mm_To_in(aOD - aID);
             aMudWeight = Converter.Density.kgm3_to_ppg(aMudWeight);
-            return Converter.Speed.ftps_to_mpm(Math.Exp((-Math.Log(2100 * K / (PowerLaw.GetPEfact(aID) * aMudWeight)) + Math.Log(PowerLaw.GetREfact(aID) * ID_OD * n / (((aID == 0) ? 3 : 2) * n + 1)) * n) / (n - 2)));
+            return Converter.Speed.ftps_to_mpm(Math.Exp((-Math.Log(2100 * K / (PowerLaw.GetPEfact(aID) * aMudWeight)) + Math.Log(PowerLaw.GetREfact(aID) * clearence * n / (((aID == 0) ? 3 : 2) * n + 1)) * n) / (n - 2)));
         }
     }
 }

@@ -110,17 +110,17 @@ namespace CalcLibrary.PVT
             for (int i = 0; i < aList.Count; i++)
             {
                 IItem item = aList[i] as IItem;
-                IMudData aMudData = aGetMudData(item);
-                if (aMudData == null) throw new ApplicationException
+                IMudData mudData = aGetMudData(item);
+                if (mudData == null) throw new ApplicationException
                     (String.Format(CalcLibrary.Properties.Resources.err_fmt_MudPropNotFound, item));
                 if (i > 0)
                     item.Pressure = (aList[i - 1] as IItem).Pressure +
                         ESDToPressure(esd,
                         item.Depth - (aList[i - 1] as IItem).Depth) * 0.01;
                 if (UseHTHP)
-                    item.Density = CalculateDensity(aMudData, item.Pressure, item.Temperature);
+                    item.Density = CalculateDensity(mudData, item.Pressure, item.Temperature);
                 else
-                    item.Density = aMudData.MudWeigth;
+                    item.Density = mudData.MudWeigth;
                 if (item.CuttingsVol > 0)
                     esd = (item.Density * (100 - item.CuttingsVol) + aCuttingsSpGr * 1000 * item.CuttingsVol)
                     / 100;

@@ -17,11 +17,11 @@ namespace CalcLibrary.HoleCleaning.Clark
 			R3 = aR3;
 
 			//Рассчитать реологию из Herschel-Bulkley
-			HershelBulkley aHB = new HershelBulkley();
-			var aResult = aHB.GetRHFactors(this) as INKt0Factors;
-			yp = aResult.t0 * 1000;
-			k = Converter.Pressure.lbp100ft2_to_kPa(aResult.k) * 1000;
-			n = aResult.n;
+			HershelBulkley hb = new HershelBulkley();
+			var factors = hb.GetRHFactors(this) as INKt0Factors;
+			yp = factors.t0 * 1000;
+			k = Converter.Pressure.lbp100ft2_to_kPa(factors.k) * 1000;
+			n = factors.n;
 		}
 
 		public double Weight { get; set; }

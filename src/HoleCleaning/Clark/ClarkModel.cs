@@ -830,8 +830,8 @@ namespace CalcLibrary.HoleCleaning.Clark
 			var lDh = HydraulicDiameter(hole.OD, hole.ID, hole.Eccentricity, aBedHeight);
 			var lMeth = new Hydraulic.HershelBulkley();
 			var lVelocity = AnnularSection.Velocity(lTC*1000, 0, mode.FlowRate * 60);
-			var lRmpData = new RPMData() { R600 = mud.R600, R300 = mud.R300, R200 = mud.R200, R100 = mud.R100, R6 = mud.R6, R3 = mud.R3 };
-			var lPLData = lMeth.PressureLoss(lDh * 1000, 0, mud.Weight, lRmpData, lVelocity, false);
+			var lRpmData = new RPMData() { R600 = mud.R600, R300 = mud.R300, R200 = mud.R200, R100 = mud.R100, R6 = mud.R6, R3 = mud.R3 };
+			var lPLData = lMeth.PressureLoss(lDh * 1000, 0, mud.Weight, lRpmData, lVelocity, false);
 			lPLData.PLGradient *= 1000;
 
 			var lPlugDiameter = PlugDiameter(mud.yp, lPLData.PLGradient); //Диаметр пробки
