@@ -298,11 +298,11 @@ namespace CalcLibrary
         {
             public static double Degree_To_Radian(double aValue)
             {
-                return aValue * 3.141592653589793 / 180;
+                return aValue * Math.PI / 180;
             }
             public static double Radian_To_Degree(double aValue)
             {
-                return aValue * 180 / 3.141592653589793;
+                return aValue * 180 / Math.PI;
             }
 
         }

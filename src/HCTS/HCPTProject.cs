@@ -179,8 +179,8 @@ namespace CalcLibrary.HCTS
 
     public double ROPInMU
     {
-      get { return fUnitSystem == UnitSystem.Metric ? ROP * 3.048E-1 : ROP; }
-      set { if (fUnitSystem == UnitSystem.Metric) ROP = value / 3.048E-1; else ROP = value; }
+      get { return fUnitSystem == UnitSystem.Metric ? ROP * Consts.MetersInFeet : ROP; }
+      set { if (fUnitSystem == UnitSystem.Metric) ROP = value / Consts.MetersInFeet; else ROP = value; }
     }
 
     public double PipeEccentricity
@@ -628,7 +628,7 @@ namespace CalcLibrary.HCTS
           }
           else
           {
-            vd = 24.5 * FlowRate / (Math.Pow(Sections[l].HoleSize * 39.37, 2) - Math.Pow(Sections[l].PipeSize * 39.37, 2)) / 60 * 0.3048;
+            vd = 24.5 * FlowRate / (Math.Pow(Sections[l].HoleSize * Consts.InchesInMeter, 2) - Math.Pow(Sections[l].PipeSize * Consts.InchesInMeter, 2)) / 60 * Consts.MetersInFeet;
             //m/s
           }
 

@@ -178,11 +178,11 @@ namespace CalcLibrary.HCTS
         {
             get
             {
-                return FDepth / 0.3048;
+                return FDepth / Consts.MetersInFeet;
             }
             set
             {
-                Depth = value * 0.3048;
+                Depth = value * Consts.MetersInFeet;
             }
         }
         /// <summary>
@@ -297,7 +297,7 @@ namespace CalcLibrary.HCTS
             }
         }
 
-        public double FlowSpeed { get { return Owner.Owner.FlowRate * 7.576817e-05 / (3.1415926 * (HoleRadius * HoleRadius - PipeRadius * PipeRadius)); } }
+        public double FlowSpeed { get { return Owner.Owner.FlowRate * 7.576817e-05 / (HCPTProject.lPI * (HoleRadius * HoleRadius - PipeRadius * PipeRadius)); } }
 
         public double Q { get; internal set; }
         /// <summary>
@@ -347,7 +347,7 @@ namespace CalcLibrary.HCTS
         {
             get
             {
-                return UnitSystem == UnitSystem.Metric ? ReturnVelocity : ReturnVelocity / 0.3048;
+                return UnitSystem == UnitSystem.Metric ? ReturnVelocity : ReturnVelocity / Consts.MetersInFeet;
             }
         }
         /// <summary>
@@ -420,7 +420,7 @@ namespace CalcLibrary.HCTS
         {
             get
             {
-                return UnitSystem == UnitSystem.Metric ? SettlingVelocity : SettlingVelocity / 0.3048;
+                return UnitSystem == UnitSystem.Metric ? SettlingVelocity : SettlingVelocity / Consts.MetersInFeet;
             }
         }
         
@@ -437,7 +437,7 @@ namespace CalcLibrary.HCTS
                 double R600 = Owner.Owner.R600;
                 double FlowBehaviorIndex = 3.322 * Math.Log10(R600 / R300);
                 double ConsistFactor = 511 * R300 / Math.Pow(511, FlowBehaviorIndex);
-                double VA = ReturnVelocity * 60 / 0.3048;
+                double VA = ReturnVelocity * 60 / Consts.MetersInFeet;
 
                 return (ConsistFactor)*VA * Owner.Owner.FluidDensity / 400000;
             } 

@@ -90,7 +90,7 @@ namespace CalcLibrary.HCTS
 				double v = FROP;
 				switch (fUnitSystem)
 				{
-					case UnitSystem.Metric: v = FROP * 0.3048; break;
+					case UnitSystem.Metric: v = FROP * Consts.MetersInFeet; break;
 					case UnitSystem.OilField: v = FROP; break;
 				}
 				return v;

@@ -46,7 +46,7 @@ namespace CalcLibrary.HoleCleaning
         public double Qin = 0.015;         ///<flow rate in m^3/s
         public double ROP = 0.005;          ///<rate of penetration m/s
         public double bitSize = 0.2540;    ///<bit size in m
-        public const double pi = 3.141592653589793;
+        public const double pi = Math.PI;
         private double incl = (pi / 10.0);      ///<well inclination in rad
         public double rpm = 120;         ///<drill string speed in rpm
         public double eccentricity = 1;

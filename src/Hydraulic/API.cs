@@ -30,7 +30,7 @@ namespace CalcLibrary.Hydraulic
 
             double INKt0Factors.t0
             {
-                get { return Converter.Pressure.lbp100ft2_to_kPa(this.t0 * 1.067); }
+                get { return Converter.Pressure.lbp100ft2_to_kPa(this.t0 * ShearStressFactor); }
             }
 
             #endregion

@@ -24,7 +24,7 @@ namespace CalcLibrary.Hydraulic
 
             public double k
             {
-                get { return Math.Exp(this.b) / 1.067; }
+                get { return Math.Exp(this.b) / ShearStressFactor; }
             }
 
             #endregion

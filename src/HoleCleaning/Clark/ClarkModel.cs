@@ -8,8 +8,8 @@ namespace CalcLibrary.HoleCleaning.Clark
 {
 	public class Clark
 		{
-		private double PI = 3.141592653589793D;
-		private double PI_div_4 = 0.7853981633974483D;
+		private double PI = Math.PI;
+		private double PI_div_4 = Math.PI / 4;
 		private double AccGrav = 9.80665D;
 		private HershelBulkley HB = new HershelBulkley();
 
