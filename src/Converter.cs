@@ -283,7 +283,7 @@ namespace CalcLibrary
             }
             public static double WattMeterKelvin_to_BtuHourFootFarenhite(double aValue)
             {
-                return (aValue /= 1.73074);
+                return aValue / 1.73074;
             }
             public static double BtuHourFootFarenhite_to_WattMeterKelvin(double aValue)
             {

@@ -233,7 +233,7 @@ namespace CalcLibrary
 
             delegate double PercentWeightToChlorides(double aPercentWeight);
 
-            private static PercentWeightToChlorides[] weightToChlorides = {new PercentWeightToChlorides(KCl), new PercentWeightToChlorides(NaCL), new PercentWeightToChlorides(CaCl2)};
+            private static PercentWeightToChlorides[] weightToChlorides = { KCl, NaCL, CaCl2 };
 
             public static double WaterContent(SaltType aSalt, double aPercentWeight)
             {

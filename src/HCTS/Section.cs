@@ -174,7 +174,6 @@ namespace CalcLibrary.HCTS
 		public static double GetAvgCuttingsConcentration(IList aList, double aTop, double aBottom)
 		{
 			double t = 0;
-			double r = 0;
 			double volume = 0;
 			double vSum = 0;
 			double cSum = 0;
@@ -199,8 +198,7 @@ namespace CalcLibrary.HCTS
 			}
 			if (vSum != 0)
 			{
-				r = cSum / vSum;
-				return r;
+				return cSum / vSum;
 			}
 			return 0;
 		}

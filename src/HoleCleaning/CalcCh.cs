@@ -115,9 +115,7 @@ namespace CalcLibrary.HoleCleaning
 
         private double f(double x, double Dh, double Dp, double alpha, double alpha1, double Vp, double ep)
         {
-            double f;
-            f = Math.Exp(-0.5 * Vp * (Dh - Dp) / ep * (Math.Sin(x) - Math.Sin(pi - alpha - alpha1))) * Math.Cos(x) * Math.Cos(x);
-            return f;
+            return Math.Exp(-0.5 * Vp * (Dh - Dp) / ep * (Math.Sin(x) - Math.Sin(pi - alpha - alpha1))) * Math.Cos(x) * Math.Cos(x);
         }
 
         private double Simpson(double a, double b, double eps, double Dh, double Dp, double alpha, double alpha1, double Vp, double ep)
@@ -131,7 +129,6 @@ namespace CalcLibrary.HoleCleaning
             double I2;
             double x;
             double h1;
-            double I;
             double sum1;
             double f1;
             f1 = (f(a, Dh, Dp, alpha, alpha1, Vp, ep) + f(b, Dh, Dp, alpha, alpha1, Vp, ep));
@@ -158,8 +155,7 @@ namespace CalcLibrary.HoleCleaning
                 sum = (I2);
                 h = (h1);
             } while (t > eps && i < 15);
-            I = I2;
-            return (I);
+            return I2;
         }
 
         private double CalcAa(double dh, double dp)
@@ -234,34 +230,29 @@ namespace CalcLibrary.HoleCleaning
         private double EF_Bingham(double aVelocity)
         {
             double sum = 0.1 * (R6 - R3);
-            double EF_Bingham = ((0.511) * (2.0 * R3 - R6) / (aVelocity) + sum);
-            return (EF_Bingham);
+            return (0.511) * (2.0 * R3 - R6) / (aVelocity) + sum;
         }
 
         private double EF_PowerLaw(double aVelocity)
         {
             double a = 3.322 * Math.Log10(((R6) / (R3)));
-            double EF_POWER_LAW = ((0.511) * (R6) / Math.Pow(10.212, a) * Math.Pow((aVelocity) / (cuttingsSize), ((a) - 1.0)));
-            return (EF_POWER_LAW);
+            return (0.511) * (R6) / Math.Pow(10.212, a) * Math.Pow((aVelocity) / (cuttingsSize), ((a) - 1.0));
         }
 
         private double CalcPowerLaw_K(double R6, double R3)
         {
             double a = 3.322 * Math.Log10(((R6) / (R3)));
-            double K = ((0.511) * (R6) / Math.Pow(10.212, a));
-            return (K);
+            return (0.511) * (R6) / Math.Pow(10.212, a);
         }
 
         private double CalcPowerLaw_n(double R6, double R3)
         {
-            double PowerLaw_n = (3.322 * Math.Log10((R6) / (R3)));
-            return (PowerLaw_n);
+            return 3.322 * Math.Log10((R6) / (R3));
         }
 
         private double CalcAppVisc(double shear_rate, double Ka, double n)
         {
-            double AV = (47880.0 * Ka * Math.Pow(shear_rate, (n - 1.0)) / 1.0);
-            return (AV);
+            return 47880.0 * Ka * Math.Pow(shear_rate, (n - 1.0)) / 1.0;
         }
         private double CalcFluidRe(double fd, double av, double Qin, double dh, double dp)
         {
@@ -269,8 +260,7 @@ namespace CalcLibrary.HoleCleaning
             dp /= 0.0254;
             fd *= 8.34449662369699;
             Qin /= 6.309016666667e-5;
-            double Re = 378.79 * fd * Qin / (dh + dp) / av;
-            return (Re);
+            return 378.79 * fd * Qin / (dh + dp) / av;
         }
 
         private double CalcParticleRe(double cd, double vp, double cuttingsSize, double KK, double nn)
@@ -278,8 +268,7 @@ namespace CalcLibrary.HoleCleaning
             cuttingsSize /= 0.0254;
             vp /= 0.3048;
             cd *= 8.34449662369699;
-            double Re = 0.16170000 * cd * Math.Pow(vp, 2 - (nn)) * Math.Pow(cuttingsSize, nn) / KK * Math.Pow(36.0, (1.0 - (nn)));
-            return (Re);
+            return 0.16170000 * cd * Math.Pow(vp, 2 - (nn)) * Math.Pow(cuttingsSize, nn) / KK * Math.Pow(36.0, (1.0 - (nn)));
         }
 
         private double ChienCorrelation(double aVelocity)
@@ -312,18 +301,15 @@ namespace CalcLibrary.HoleCleaning
 
         private double Chien()
         {
-            double xb;
             // x -cm/s
             double a = 0.001, x = 400, b;
             b = 0.001;
-            xb = (Secant(a, x, b) / (100));
-            return (xb);
+            return Secant(a, x, b) / (100);
         }
 
         private double CalcCt(double rop, double ua, double dbit, double dp)
         {
-            double Ct = (rop / (rop + ua * (1.0 - dp / dbit * (dp / dbit))));
-            return (Ct);
+            return rop / (rop + ua * (1.0 - dp / dbit * (dp / dbit)));
         }
 
         private double _CalcCt(double rop, double Qin, double dbit)
@@ -333,8 +319,7 @@ namespace CalcLibrary.HoleCleaning
         }
         private double CalcVh(double vp, double csd)
         {
-            double vh = vp * Math.Exp(-5.9 * csd);
-            return vh;
+            return vp * Math.Exp(-5.9 * csd);
         }
 
         private double CalcDiffusivity(double csd, double usd, double cuttingsSize, double Re_f)
@@ -342,8 +327,7 @@ namespace CalcLibrary.HoleCleaning
             double a = Math.Pow(csd / 0.12, 0.25);
             cuttingsSize /= 0.0254;
             usd /= 0.3048;
-            double ep = 0.014 * a * cuttingsSize * usd * Math.Pow(Re_f, 1.0 / 3.0) * 0.09290304;
-            return ep;
+            return 0.014 * a * cuttingsSize * usd * Math.Pow(Re_f, 1.0 / 3.0) * 0.09290304;
         }
 
         private double CalcDragCoef(double cuttingsSize, double vp, double MudWeight, double cuttingsDensity)
@@ -364,19 +348,16 @@ namespace CalcLibrary.HoleCleaning
         }
         private double CalcLiftCoef(double cuttingsSize, double ysb, double Re_p)
         {
-            double w = (5.82 * Math.Pow(cuttingsSize / (ysb) / Re_p, .5));
-            return w;
+            return 5.82 * Math.Pow(cuttingsSize / (ysb) / Re_p, .5);
         }
 
         private double CalcConcentration(double csb, double vh, double ep, double y)
         {
-            double w = csb * Math.Exp(-vh / ep * (y));
-            return w;
+            return csb * Math.Exp(-vh / ep * (y));
         }
         private double _CalcConcentration(double csb, double vh, double ep, double Dh, double y)
         {
-            double w = csb * Math.Exp(-vh / ep * (Dh - y));
-            return w;
+            return csb * Math.Exp(-vh / ep * (Dh - y));
         }
 
         private double CalcUmb(double incl, double ymb, double cmb, double cuttingsSize,

@@ -149,7 +149,6 @@ namespace CalcLibrary.HoleCleaning
             /// <returns></returns>
             public static double Chien(double aMudWeight, IRPMData aFannReadings, double aCuttingsSpGr, double aCuttingsSize, double aSphericity)
 			{
-				double Chien;
 				//properties are given for cutting->sandstone, mud->caco3,
 				//for others values of sphericuty needed the sphericty can be defined in options of main form!!!
 				mudWeight = aMudWeight / 1000.0;
@@ -158,8 +157,7 @@ namespace CalcLibrary.HoleCleaning
 				cuttingsDensity = aCuttingsSpGr;
 				model = EF_PowerLaw;
 				fannReadings = aFannReadings;
-                Chien = Speed.cmps_to_mpm(Secant(ChienCorrelation, 0.001, 400.0, 0.001));
-			    return Chien;
+                return Speed.cmps_to_mpm(Secant(ChienCorrelation, 0.001, 400.0, 0.001));
 			}
 
 			public static double ItterationsMethod(double aMudWeight, double aFann100, double aFann3, double aParticleSize, double aParticalDensity)

@@ -51,8 +51,7 @@ namespace CalcLibrary.Hydraulic
         public override double GetViscosity(object aRHFactors, double aRPM)
         {
             double rate = GetShearRate(aRPM);
-            var res = (((Factors)aRHFactors).a * rate + ((Factors)aRHFactors).t0) / rate * 478.86;
-            return res;
+            return (((Factors)aRHFactors).a * rate + ((Factors)aRHFactors).t0) / rate * 478.86;
         }
         /// <summary>
         /// Method calculate and return coefficient to calculate rheology

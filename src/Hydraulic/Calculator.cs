@@ -366,8 +366,7 @@ namespace CalcLibrary.Hydraulic
             // of aOD and aID, with both diameters divided by 1000 first. The sign follows
             // aRunningSpeed, which is why the tripping methods compare the absolute value with the
             // critical velocity.
-            double area = Pipe.GetArea(aID / 1000) * aRunningSpeed / AnnularSection.Area(aOD / 1000, aID / 1000);
-            return area;
+            return Pipe.GetArea(aID / 1000) * aRunningSpeed / AnnularSection.Area(aOD / 1000, aID / 1000);
         }
 
 
@@ -382,8 +381,7 @@ namespace CalcLibrary.Hydraulic
             // Unlike in GetTrippingVelocity, aPipeOD reaches Pipe.GetArea unscaled, so it must
             // already be in a unit that matches aFlowArea. The 0.45 term adds that share of the
             // running speed on top of the displaced-area term.
-            double velocity = 0.45 * aRunningSpeed + (Pipe.GetArea(aPipeOD) / aFlowArea * aRunningSpeed);
-            return velocity;
+            return 0.45 * aRunningSpeed + (Pipe.GetArea(aPipeOD) / aFlowArea * aRunningSpeed);
         }
 
         /// <summary>
@@ -408,8 +406,7 @@ namespace CalcLibrary.Hydraulic
             // YP of zero gives NaN.
             double K = Math.Pow(511, 1 - n) * (aPV + aYP);
             // The result is rounded to three decimals, so very small indices come back as 0.
-            double result = Math.Round((aMudWeight * aVelocity * K) / 400000, 3);
-            return result;
+            return Math.Round((aMudWeight * aVelocity * K) / 400000, 3);
         }
 
         /// <summary>
@@ -605,8 +602,7 @@ namespace CalcLibrary.Hydraulic
                 aFlowRate = Converter.FlowRate.M3PM_To_GPM(aFlowRate);
                 // Force in lbf is velocity · ppg · gpm / 1930, then converted to newtons. Flow
                 // enters twice, once through velocity, so doubling the flow quadruples the force.
-                double res = Converter.Force.lbf_to_newton(velocity * aMudWeight * aFlowRate / 1930);
-                return res;
+                return Converter.Force.lbf_to_newton(velocity * aMudWeight * aFlowRate / 1930);
             }
 
             /// <summary>
@@ -810,8 +806,7 @@ namespace CalcLibrary.Hydraulic
             // The coefficients come from this method's own GetRHFactors. The object's type belongs
             // to each subclass, so factors from one method must not be passed to another method's
             // CalcRheology.
-            object faCoefficients = GetRHFactors(aFannData);
-            CalcRheology(faCoefficients, aCalcData, aViscosity);
+            CalcRheology(GetRHFactors(aFannData), aCalcData, aViscosity);
         }
 
         /// <summary>
@@ -824,7 +819,7 @@ namespace CalcLibrary.Hydraulic
         {
             // Either output may be null and is then skipped. Each output that is filled gets
             // values at the six standard speeds: 600, 300, 200, 100, 6 and 3.
-            if (aViscosity != (IRPMData)null)
+            if (aViscosity != null)
             {
                 aViscosity.R600 = GetViscosity(aRHFactors, 600);
                 aViscosity.R300 = GetViscosity(aRHFactors, 300);
@@ -833,7 +828,7 @@ namespace CalcLibrary.Hydraulic
                 aViscosity.R6 = GetViscosity(aRHFactors, 6);
                 aViscosity.R3 = GetViscosity(aRHFactors, 3);
             }
-            if (aCalcData != (IRPMData)null)
+            if (aCalcData != null)
             {
                 aCalcData.R600 = GetCalcRheology(aRHFactors, 600);
                 aCalcData.R300 = GetCalcRheology(aRHFactors, 300);

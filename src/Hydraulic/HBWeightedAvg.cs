@@ -16,9 +16,6 @@ namespace CalcLibrary.Hydraulic
         public override object GetRHFactors(IRPMData aFannData)
         {
 
-            var rRate = GetShearRate();
-            var shearStress = GetShearStress(aFannData);
-            RPMData.Ln(rRate);
             RPMData newReading = new RPMData();
             var res = new HershelBulkley.Factors();
             var error = double.MaxValue;

@@ -160,7 +160,7 @@ namespace CalcLibrary.Hydraulic
             {
                 x *= 2;
             }
-            var tw = Clark.Secant(new Func<double, double>(this.WallShearStress), this.ty, x, 0.01);
+            var tw = Clark.Secant(this.WallShearStress, this.ty, x, 0.01);
             this.Re = 8 * aMudWeight * Math.Pow(v, 2) / tw;
             double beta = ((1 - 2 * this.m) * tw + 3 * this.m * ty) / (this.m * (tw - ty));
             double gamma = 1 + this.m;
@@ -173,7 +173,7 @@ namespace CalcLibrary.Hydraulic
             double PL = 4 * tw / this.D;
             if (this.Re > re1)
             {
-                var f = Clark.Secant(new Func<double, double>(this.FrictionFactor), 0.00001, 10, 0.00001);
+                var f = Clark.Secant(this.FrictionFactor, 0.00001, 10, 0.00001);
                 var wFrPG = f * aMudWeight * Math.Pow(v, 2) / 2;
                 var PLT = 4 * wFrPG / this.D;
                 if (this.Re < re2)
@@ -223,7 +223,7 @@ namespace CalcLibrary.Hydraulic
                 v= av;
                 double vtw = 0; 
                 try {
-                    vtw = Clark.Secant(new Func<double, double>(this.WallShearStress), this.ty, 10000, 0.001);
+                    vtw = Clark.Secant(this.WallShearStress, this.ty, 10000, 0.001);
                 } catch (ArgumentException) {
                     throw new ApplicationException(CalcLibrary.Properties.Resources.CanNotCalculateCriticalVelocity);
                 }

@@ -158,9 +158,7 @@ namespace CalcLibrary.HoleCleaning.Clark
 		/// <returns>Максимальная высота ложа шлама (в метрах)</returns>
 		private double GetMaxBedHeight()
 		{
-			var lT = hole.OD - cuttings.Size;
-			var lHB = new Hydraulic.HershelBulkley();
-			return lT;
+			return hole.OD - cuttings.Size;
 		}
 
 		private double Pow2(double val)
@@ -435,7 +433,7 @@ namespace CalcLibrary.HoleCleaning.Clark
 			var lFactors = (Hydraulic.HershelBulkley.Factors)HB.GetRHFactors(aMud);
 			pv = aMud.R600 - aMud.R300;
 			yp = lFactors.t0;
-			var lNK = (Hydraulic.INKFactors)Hydraulic.PowerLaw.GetNK(aMud);
+			var lNK = Hydraulic.PowerLaw.GetNK(aMud);
 			n = lNK.n;
 			k = lNK.k;
 		}
@@ -655,8 +653,7 @@ namespace CalcLibrary.HoleCleaning.Clark
 		public static double AddEccentricityFactor(ref Hydraulic.PLData aPLData, double e, double aOD, double aID, double an)
 		{
 			var lF1 = aID / aOD;
-			var lF2 = 1 - 0.072 * (e / an) * Math.Pow(lF1, 0.8454) - 1.5 * (e * e * Math.Pow(an, 0.5)) * Math.Pow(lF1, 0.1852) + 0.96 * Math.Pow(e, 3) * Math.Pow(an, 0.5) * Math.Pow(lF1, 0.2527);
-			return lF2;
+			return 1 - 0.072 * (e / an) * Math.Pow(lF1, 0.8454) - 1.5 * (e * e * Math.Pow(an, 0.5)) * Math.Pow(lF1, 0.1852) + 0.96 * Math.Pow(e, 3) * Math.Pow(an, 0.5) * Math.Pow(lF1, 0.2527);
 		}
 
 		public double LiftingForcesBalance(double aBedHeight)
@@ -842,8 +839,7 @@ namespace CalcLibrary.HoleCleaning.Clark
 
 		public static double PlugDiameter(double aYP, double aPressureLosss)
 		{
-			var res = aPressureLosss > 1E-3 ? (2 * aYP / (aPressureLosss)) * 2 :0;
-			return  res ; //диаметр пробки
+			return aPressureLosss > 1E-3 ? (2 * aYP / (aPressureLosss)) * 2 :0; //диаметр пробки
 		}
 
 		public static double LocalVelocity(double aDistance, double aDiameter, Mud aMud,double aPressureLoss)
