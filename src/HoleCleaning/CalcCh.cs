@@ -86,26 +86,26 @@ namespace CalcLibrary.HoleCleaning
                 return 0;
             }
             double x;
-            double bt_sector;
+            double area;
             if (h <= 0.5 * d)
             {
                 x = (pi - 2.0 * Math.Asin(1.0 - 2.0 * h / d));
-                bt_sector = (d * d / 8.0 * (x - Math.Sin(x)));
+                area = (d * d / 8.0 * (x - Math.Sin(x)));
                 alpha = (pi - 0.5 * x);
             }
             else if (h <= d)
             {
                 double h1 = (d - h);
                 x = (pi - 2.0 * Math.Asin(1.0 - 2.0 * h1 / d));
-                bt_sector = ((pi * d * d / 4.0) - d * d / 8.0 * (x - Math.Sin(x)));
+                area = ((pi * d * d / 4.0) - d * d / 8.0 * (x - Math.Sin(x)));
                 alpha = ((0.5) * x);
             }
             else
             {
-                bt_sector = (pi * d * d / 4.0);
+                area = (pi * d * d / 4.0);
                 alpha = (0);
             }
-            return bt_sector;
+            return area;
         }
 
         private double up_sector(double d, double h, out double alpha)
@@ -183,15 +183,15 @@ namespace CalcLibrary.HoleCleaning
 
         public double _CalcAsdE(double dh, double dp, double ysd, double ecct, out double alpha)
         {
-            double _CalcAsdE;
-            _CalcAsdE = (-1.0);
+            double area;
+            area = (-1.0);
             alpha = (_NULL_);
             if (Math.Abs(ecct) > 1.0) ecct = (0);
             double alpha1;
             double alpha2;
             double _vdiv_;
             _vdiv_ = (0.50 * (1.0 + ecct) * (dh - dp));
-            if (dh <= 1e-006 || dp <= 1e-006) return _CalcAsdE;
+            if (dh <= 1e-006 || dp <= 1e-006) return area;
             double temp1 = up_sector(dh, ysd, out alpha1);
             if (_vdiv_ > ysd)
                 alpha2 = (0);
@@ -199,20 +199,20 @@ namespace CalcLibrary.HoleCleaning
             {
                 alpha2 = up_sector(dp, ysd - _vdiv_, out alpha2);
             }
-            _CalcAsdE = (temp1 - alpha2);
+            area = (temp1 - alpha2);
             alpha = (alpha1);
-            return (_CalcAsdE);
+            return (area);
         }
 
         public double _CalcAsbE(double dh, double dp, double ysb, double ecct, out double alpha)
         {
-            double _CalcAsbE;
-            _CalcAsbE = (-1.0);
+            double area;
+            area = (-1.0);
             alpha = (_NULL_);
             if (Math.Abs(ecct) > 1.0) ecct = (0);
             double _vdiv_;
             _vdiv_ = (0.50 * (1.0 - ecct) * (dh - dp));
-            if (dh <= 1e-006 || dp <= 1e-006) return _CalcAsbE;
+            if (dh <= 1e-006 || dp <= 1e-006) return area;
             double alpha1;
             double alpha2;
             double temp1 = bt_sector(dh, ysb, out alpha1);
@@ -222,9 +222,9 @@ namespace CalcLibrary.HoleCleaning
             {
                 alpha2 = bt_sector(dp, ysb - _vdiv_, out alpha2);
             }
-            _CalcAsbE = (temp1 - alpha2);
+            area = (temp1 - alpha2);
             alpha = (alpha1);
-            return (_CalcAsbE);
+            return (area);
         }
 
         private double EF_Bingham(double aVelocity)
