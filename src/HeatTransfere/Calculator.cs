@@ -264,7 +264,7 @@ namespace CalcLibrary.HeatTransfere
             QL = QL * Converter.FlowRate.ft3h_To_gpm(currFlowRate) * 7 / 12000;//gpm * psi = hp
             
 
-            //переводим об/мин в рад/сек и умножаем на крутящий момент и делим на энергетическии эквиаэлент
+            //переводим об/мин в рад/сек и умножаем на крутящий момент и делим на энергетический эквивалент
             double rotaryPower = 2*Math.PI*currRPM*currTorque/ 33000;
 
                                                                               

@@ -13,7 +13,7 @@ namespace CalcLibrary.HoleCleaning
 		/// Расчет коэффициента выноса шлама
 		/// </summary>
 		/// <param name="aAnnularVelocity">Кольцевая скорость потока бурового раствора, м/сек</param>
-		/// <param name="aSlipVelocity">Скорость скольжения(проскальзовывания×), м/сек </param>
+		/// <param name="aSlipVelocity">Скорость скольжения (проскальзывания), м/сек </param>
 		/// <param name="aAngle">Угол наклона скважины, градусы</param>
 		/// <returns></returns>
 		public static double TransportEffecienty(double aAnnularVelocity, double aSlipVelocity, double aAngle)
@@ -65,7 +65,7 @@ namespace CalcLibrary.HoleCleaning
 		}
 
 		/// <summary>
-		/// Вычисление базового индекса очистки скважинs
+		/// Вычисление базового индекса очистки скважины
 		/// </summary>
 		/// <param name="aVelocity">Скорость потока бурового раствора, м/сек</param>
 		/// <param name="aPV"></param>
@@ -139,7 +139,7 @@ namespace CalcLibrary.HoleCleaning
 
 
             /// <summary>
-            /// Расчет скорости винтелирования по модели "Чиен"
+            /// Расчет скорости осаждения по модели "Чиен"
             /// </summary>
             /// <param name="aMudWeight"></param>
             /// <param name="aFannReadings"></param>
@@ -192,7 +192,7 @@ namespace CalcLibrary.HoleCleaning
 			/// <param name="aHoleID">Диаметр скважины, мм</param>
 			/// <param name="aPipeID">Диаметр бурильных труб, мм</param>
             /// <param name="aFlowRate">Расход бурового раствора, л/мин</param>
-			/// <returns>Скорость винтелирования, м/мин</returns>
+			/// <returns>Скорость осаждения, м/мин</returns>
             public static double Lapeyrouse(double aMudWeight, double aFann600, double aFann300, double aParticleSize, double aParticalDensity, double aHoleID, double aPipeID, double aFlowRate)
             {
                 if (aParticalDensity <= aMudWeight) return 0;

@@ -523,17 +523,17 @@ namespace CalcLibrary.Hydraulic
         }
 
         /// <summary>
-        /// Расчеты итигоэидравлических задач связанных с применением сверла
+        /// Расчеты гидравлических задач, связанных с применением долота
         /// </summary>
         public static class Bit
         {
             /// <summary>
-            /// Потери давления на сверле
+            /// Потери давления на долоте
             /// </summary>
-            /// <param name="aTFA">Поперечное сечение насадок на сверле</param>
+            /// <param name="aTFA">Поперечное сечение насадок на долоте</param>
             /// <param name="aFlowRate">Расход</param>
             /// <param name="aMudWeight">Плотность бурового раствора</param>
-            /// <returns>Потери быдавления на сверле в кПа</returns>
+            /// <returns>Потери давления на долоте в кПа</returns>
             public static double PressureLoss(double aTFA, double aFlowRate, double aMudWeight)
             {
                 // Only an exact zero TFA is rejected, because TFA is squared in the divisor.
@@ -553,7 +553,7 @@ namespace CalcLibrary.Hydraulic
             /// </summary>
             /// <param name="aFlowRate">Расход при бурении м3/мин</param>
             /// <param name="aMudWeight">Плотность бурового раствора кг/м3</param>
-            /// <param name="aPressureLoss">Потери давления на сверле кПа</param>
+            /// <param name="aPressureLoss">Потери давления на долоте кПа</param>
             public static double GetOptimalTFA(double aFlowRate, double aMudWeight, double aPressureLoss)
             {
                 // Mud weight and loss must both be positive because they sit under the square
@@ -582,7 +582,7 @@ namespace CalcLibrary.Hydraulic
             /// <summary>
             /// Производит расчет силы струи бурового раствора
             /// </summary>
-            /// <param name="aTFA">Оптимальная площадь поперечного сечения насадок на сверле</param>
+            /// <param name="aTFA">Оптимальная площадь поперечного сечения насадок на долоте</param>
             /// <param name="aFlowRate">Расход при бурении м3/мин</param>
             /// <param name="aMudWeight">Плотность бурового раствора кг/м3</param>
             /// <returns>Сила струи в Ньютонах</returns>
@@ -772,7 +772,7 @@ namespace CalcLibrary.Hydraulic
         }
 
         /// <summary>
-        /// Вычисляет скорость сдвига основываясь на переданном значении вращения vscosimetra
+        /// Вычисляет скорость сдвига основываясь на переданном значении вращения вискозиметра
         /// </summary>
         /// <param name="aRPM"></param>
         /// <returns></returns>

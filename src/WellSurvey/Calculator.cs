@@ -80,7 +80,7 @@ namespace CalcLibrary.WellSurvey
                 Math.Sin(Ce) * Math.Sin(Cs) * (1 - Math.Cos(DifferenceAzimuthR(Ae, As))));
             if (Math.Abs(DL) > AccuracyAngle)
             {
-                // Рассчет коэффициента МинКаррический (Radius of Curvature Ratio Factor)
+                // Расчет коэффициента минимальной кривизны (Radius of Curvature Ratio Factor)
                 Rf = 2 / DL * Math.Tan(DL / 2);
                 if (Rf < 1) Rf = 1;
             }
@@ -122,7 +122,7 @@ namespace CalcLibrary.WellSurvey
                 Math.Sin(Ce) * Math.Sin(Cs) * (1 - Math.Cos(DifferenceAzimuthR(Ae, As))));
             if (Math.Abs(DL) > AccuracyAngle)
             {
-                // Рассчет коэффициента МинКаррический (Radius of Curvature Ratio Factor)
+                // Расчет коэффициента минимальной кривизны (Radius of Curvature Ratio Factor)
                 Rf = 2 / DL * Math.Tan(DL / 2);
                 if (Rf < 1) Rf = 1;
             }
