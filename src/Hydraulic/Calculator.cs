@@ -165,14 +165,14 @@ namespace CalcLibrary.Hydraulic
             aEccentricity /= 100;
 
             double e = Math.Abs(aEccentricity);
-            HoleType Holety = HoleType.Skewed;
+            HoleType holeType = HoleType.Skewed;
 
             // The uniform-eccentric constants apply only with zero weight on bit together with
             // either an angle above 15 or a cased hole. Every other combination uses the skewed
             // constants.
             if (aWOB == 0 && (aAngle > 15 || aCased == true))
             {
-                Holety = HoleType.UniformEccentric;
+                holeType = HoleType.UniformEccentric;
             }
 
             // критерии Рейнольдса ламинарный, смешанный
@@ -203,7 +203,7 @@ namespace CalcLibrary.Hydraulic
                 NRelam = 2700;
                 NRemix = 4000;
 
-                if (Holety == HoleType.Skewed)
+                if (holeType == HoleType.Skewed)
                 {
                     masterfactorfirstEquatn_1 = 1000;
                     masterfactorfirstEquatn_2 = 1.05;
@@ -220,7 +220,7 @@ namespace CalcLibrary.Hydraulic
                 NRelam = 2400;
                 NRemix = 3500;
 
-                if (Holety == HoleType.Skewed)
+                if (holeType == HoleType.Skewed)
                 {
                     masterfactorfirstEquatn_1 = 900;
                     masterfactorfirstEquatn_2 = 1.19;
@@ -236,7 +236,7 @@ namespace CalcLibrary.Hydraulic
                 NRelam = 2100;
                 NRemix = 3100;
 
-                if (Holety == HoleType.Skewed)
+                if (holeType == HoleType.Skewed)
                 {
                     masterfactorfirstEquatn_1 = 820;
                     masterfactorfirstEquatn_2 = 1.22;
@@ -265,16 +265,16 @@ namespace CalcLibrary.Hydraulic
 
             // The factor is chosen by Reynolds number: F1 below masterfactorfirstEquatn_1 and F2
             // otherwise. The two ifs below then overwrite that choice inside the transition range.
-            double kFacotr = 1;
+            double kFactor = 1;
             double Re = aPressureLoss.ReinoldsNumber;
 
             if (Re < masterfactorfirstEquatn_1)
             {
-                kFacotr = F1;
+                kFactor = F1;
             }
             else
             {
-                kFacotr = F2;
+                kFactor = F2;
             }
 
             if (masterfactorfirstEquatn_1 <= Re && Re <= NRelam)
@@ -282,19 +282,19 @@ namespace CalcLibrary.Hydraulic
                 // Linear blend from F1 at masterfactorfirstEquatn_1 to masterfactorfirstEquatn_2
                 // at NRelam. Example, alpha 0.6 with a skewed hole: at Re 1650 the factor is
                 // halfway between F1 and 1.19.
-                kFacotr = F1 + (Re - masterfactorfirstEquatn_1) * (masterfactorfirstEquatn_2 - F1) / (NRelam - masterfactorfirstEquatn_1);
+                kFactor = F1 + (Re - masterfactorfirstEquatn_1) * (masterfactorfirstEquatn_2 - F1) / (NRelam - masterfactorfirstEquatn_1);
             }
             if (NRelam <= Re && Re <= NRemix)
             {
                 // Second blend, from masterfactorfirstEquatn_2 at NRelam to F2 at NRemix. At Re
                 // equal to NRelam both ifs run and both give masterfactorfirstEquatn_2, so the
                 // factor is continuous there.
-                kFacotr = masterfactorfirstEquatn_2 + (Re - NRelam) * (F2 - masterfactorfirstEquatn_2) / (NRemix - NRelam);
+                kFactor = masterfactorfirstEquatn_2 + (Re - NRelam) * (F2 - masterfactorfirstEquatn_2) / (NRemix - NRelam);
             }
 
             // The correction multiplies the gradient. If AddRPMEffect has already added its term,
             // that term is scaled too, so the calling order changes the result.
-            aPressureLoss.PLGradient *= kFacotr;
+            aPressureLoss.PLGradient *= kFactor;
         }
 
 

@@ -100,7 +100,7 @@ namespace CalcLibrary.WellSurvey
                     prevStat.Azimuth, currStat.Angle, currStat.Azimuth);
                 if (aDistance < (currStat.Depth - aTop))
                     v = v * (aDistance - (firstDepth - aTop)) / (currStat.Depth - firstDepth);
-                    VD += v;
+                VD += v;
                 if (aDistance <= currStat.Depth - aTop) break;
                 firstDepth = currStat.Depth;
                 prevStat = currStat;
