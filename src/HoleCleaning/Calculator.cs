@@ -362,7 +362,7 @@ namespace CalcLibrary.HoleCleaning
                     calcCh.Qin = aData.FlowRate / 60;
                     calcCh.ROP = aData.ROP / 3600;
                     calcCh.bitSize = aData.BitSize / 1000;
-                    calcCh.eccentricity = aData.Eccentricity;
+                    calcCh.eccentricity = aData.Eccentricity / 100;
 					if (calcCh.iterations(30, 300, 0.001) == 0)
 						calcCh.iterations(10, 1000, 0.001);
                     result.StaticBedHeight = calcCh.StaticBedHeight * 1000;

@@ -43,7 +43,7 @@ namespace CalcLibrary.Tests
                 HoleCleaning.Calculator.SettlingVelocity.Lapeyrouse(1200, 40, 40, 5, 2500, 216, 127, 2)).Message);
         }
 
-        private static HoleCleaning.Calculator.ThreeSegments.Output ThreeSegments(double aAngle, double aEccentricity = 1, double aCuttingsSpGr = 2.5)
+        private static HoleCleaning.Calculator.ThreeSegments.Output ThreeSegments(double aAngle, double aEccentricity = 100, double aCuttingsSpGr = 2.5)
         {
             return HoleCleaning.Calculator.ThreeSegments.Execute(new HoleCleaning.Calculator.ThreeSegments.Input()
             {
@@ -69,9 +69,9 @@ namespace CalcLibrary.Tests
             Assert.True(high.AnnulusVelocity > low.AnnulusVelocity);
             Assert.True(ThreeSegments(60).StaticBedHeight > high.StaticBedHeight);
             // a pipe off the low side leaves a lower bed
-            Assert.True(ThreeSegments(60, 0.8).StaticBedHeight < ThreeSegments(60).StaticBedHeight);
+            Assert.True(ThreeSegments(60, 80).StaticBedHeight < ThreeSegments(60).StaticBedHeight);
             // cuttings barely heavier than the mud settle slowly, and the root search still ends
-            Assert.InRange(ThreeSegments(60, 1, 1.26).SettlingVelocity, 0, 0.01);
+            Assert.InRange(ThreeSegments(60, 100, 1.26).SettlingVelocity, 0, 0.01);
             Assert.Equal(1, new CalcCh() { mudWeight = 1.2, R6 = 8, R3 = 6, sphericity = 0.8, cuttingsSize = 0.005, cuttingsDensity = 1.2037, Angle = 60 }.iterations(30, 300, 0.001));
         }
 
