@@ -272,7 +272,7 @@ namespace CalcLibrary.HeatTransfere
             {
                 QL += rotaryPower*(1-torqueOnBit/100)*GetDZ(Row)/currDepth;
             }
-            if (dTable[Row, Col].Type == eCellType.InsidePipe || Row == rowCount - 1)
+            if (dTable[Row, Col].Type == eCellType.InsidePipe && Row == rowCount - 1)
             {
                 QL += rotaryPower * (torqueOnBit / 100) +
                       2 * Math.PI * dataSource.GetMotorRPM() * currTorque * torqueOnBit / 100 / 33000;

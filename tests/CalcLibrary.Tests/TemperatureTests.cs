@@ -12,6 +12,7 @@ namespace CalcLibrary.Tests
         {
             public double FlowRate = 3208;
             public double Loss = 0;
+            public double RPM = 0, Torque = 0, TorqueOnBit = 0;
             public List<double> GetRadiuses() { return new List<double>() { 0.208, 0.178, 0.354 }; }
             public double GetMaxDepth() { return 10000; }
             public double GetDepth() { return 10000; }
@@ -32,11 +33,11 @@ namespace CalcLibrary.Tests
             public double GetDrillStringPressureLoss(double aTop, double aBottom) { return 0; }
             public IRPMData GetAnnularMudData(double aDepth) { return HydraulicTests.Mud(); }
             public IRPMData GetInsidePipeMudData(double aDepth) { return GetAnnularMudData(aDepth); }
-            public double GetRPM() { return 0; }
+            public double GetRPM() { return RPM; }
             public double GetMotorRPM() { return 0; }
             public double GetROP() { return 0; }
-            public double GetTorque() { return 0; }
-            public double GetTorqueOnBit() { return 0; }
+            public double GetTorque() { return Torque; }
+            public double GetTorqueOnBit() { return TorqueOnBit; }
         }
 
         [Fact]
@@ -57,6 +58,7 @@ namespace CalcLibrary.Tests
             Assert.InRange(calculator.GetTempAnnularSection(25), calculator.GetTempInsidePipe(25) + 0.5, bottom);
             Assert.True(calculator.GetTempAnnularSection(5000) > calculator.GetTempInsidePipe(5000));
             Assert.Equal(80 + 0.015 * 4975, calculator.GetTemp(5000, eCellType.Formation), 0);
+            double halfway = calculator.GetTempInsidePipe(5000);
             // friction of 0.1 psi/ft in the annulus, 1000 psi in all, warms the returns
             double returns = calculator.GetTempAnnularSection(25);
             well.Loss = 0.1;
@@ -65,6 +67,13 @@ namespace CalcLibrary.Tests
                 calculator.Execute(300);
             Assert.True(calculator.GetTempAnnularSection(25) > returns + 0.1);
             well.Loss = 0;
+            // the torque on the bit heats the string at the bit alone, not halfway down
+            well.RPM = 100; well.Torque = 5000; well.TorqueOnBit = 20;
+            calculator.SetTempProfile(start);
+            for (int i = 0; i < 12; i++)
+                calculator.Execute(300);
+            Assert.InRange(calculator.GetTempInsidePipe(5000), halfway - 1, halfway + 1);
+            well.RPM = well.Torque = well.TorqueOnBit = 0;
 
             calculator.SetTempProfile(start);
             Assert.Equal(bottom, calculator.GetTempInsidePipe(9975), 9);
